@@ -1,0 +1,4 @@
+using UnityEngine;
+using MelsaVex.VRSystem;
+
+public class AdsHandler : MonoBehaviour { }

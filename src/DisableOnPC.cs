@@ -1,0 +1,15 @@
+/*
+ * Carries an empty awake handler, so adding it changes nothing at run time.
+ */
+using UnityEngine;
+
+namespace MelsaVex.VRSystem {
+	public class DisableOnPC : MonoBehaviour {
+
+		public DisableOnPC() {
+		}
+
+		void Awake () {
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using MelsaVex.VRSystem;
+
+namespace MelsaVex.VRSystem
+{
+	public class HorseType : MonoBehaviour {
+
+		private Animator mainAnimator;
+
+		string animationName = "Walk";
+		float transitionDuration = 0.1f;
+		float normalizedTime = 1f;
+
+		void Start () {
+			mainAnimator = this.gameObject.GetComponent<Animator>();
+		}
+		
+		void Update () {
+			animationName = "Walk";
+			mainAnimator.CrossFade(animationName, 0.0f);
+		}//Update
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace MelsaVex.VRSystem
+{
+	[ExecuteInEditMode]
+	public class SystemHandler : MonoBehaviour {
+
+		public bool manualProductNameNeeded = false;
+		public string manualProductName = "GameName";
+	}
+}
