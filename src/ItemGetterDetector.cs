@@ -24,7 +24,7 @@ public class ItemGetterDetector : MonoBehaviour {
 	{
 		if (TotalHandler.Singleton != null && TotalHandler.Singleton.MainActor != null && col.gameObject == TotalHandler.Singleton.MainActor.gameObject)
 		{
-			if (TotalHandler.Singleton.MainActor.GetComponent<ActorTypeExpanded>().controllableType == GeneralActorType.cControllableType.humanType || drivableCanGet)
+			if (TotalHandler.Singleton.MainActor.GetComponent<ActorTypeExpanded>().controllableType == SystemEnums.cControllableType.human || drivableCanGet)
 			{
 				ItemGetter.HandleItemType();
 				ItemGetter.gameObject.SetActive(false);

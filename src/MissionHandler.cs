@@ -32,7 +32,8 @@ namespace MelsaVex.VRSystem
 		}
 
 		public void PlayGetMoneySoundSound() {
-
+			if (SoundHandler.Singleton)
+				SoundHandler.Singleton.NewMoneyIncrease ();
 		}
 
 		public void Reset() {

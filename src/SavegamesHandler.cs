@@ -134,7 +134,7 @@ namespace MelsaVex.VRSystem
 
 				tmp = reader.ReadLine();
 
-				return tmp;
+				return tmp ?? def;
 
 			}
 			catch (Exception)

@@ -1,4 +1,3 @@
-using Helpers;
 using UnityEngine;
 using UnityEngine.Analytics;
 using System.Collections.Generic;

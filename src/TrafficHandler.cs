@@ -1,4 +1,3 @@
-using Helpers;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -43,7 +42,7 @@ namespace MelsaVex.VRSystem
 				bool finished = false;
 				while (!finished)
 				{
-					Transform waypoint = mainWaypointContainer.transform.GetTransformInChildsByName ("Waypoint_" + count);
+					Transform waypoint = SystemFunctions.GetTransformInChildsByName (mainWaypointContainer.transform, "Waypoint_" + count);
 					
 					if (waypoint)
 					{
@@ -70,7 +69,7 @@ namespace MelsaVex.VRSystem
 					}
 				}
 
-				GameObject trafficObj = Helpers.SystemFunctions.GenerateNewRootGameObject ("Traffic");
+				GameObject trafficObj = SystemFunctions.GenerateNewRootGameObject ("Traffic");
 
 				for (int i = 0; i < carWaypointList.Count; i++) 
 				{

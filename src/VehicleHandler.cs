@@ -1,5 +1,3 @@
-using AI;
-using Helpers;
 using UnityEngine;
 using System.Collections.Generic;
 

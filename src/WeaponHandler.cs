@@ -1,4 +1,3 @@
-using Helpers;
 using UnityEngine;
 using System.Collections.Generic;
 

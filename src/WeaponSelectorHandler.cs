@@ -1,4 +1,3 @@
-using Helpers;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityStandardAssets.CrossPlatformInput;
@@ -32,18 +31,18 @@ namespace MelsaVex.VRSystem
 		//----------------------
 		void LoadObjects ()
 		{
-			SelectableWeapons = transform.GetTransformInChildsByName ("SelectableWeapons");
+			SelectableWeapons = SystemFunctions.GetTransformInChildsByName (transform, "SelectableWeapons");
 			SelectableWeapons.localPosition = Vector3.zero;
 			
-			Weapons = SelectableWeapons.GetTransformInChildsByName ("Weapons");
-			Weapon_selector = SelectableWeapons.GetTransformInChildsByName ("Weapon_selector");
+			Weapons = SystemFunctions.GetTransformInChildsByName (SelectableWeapons, "Weapons");
+			Weapon_selector = SystemFunctions.GetTransformInChildsByName (SelectableWeapons, "Weapon_selector");
 			
-			weaponList.Add (SelectableWeapons.GetTransformInChildsByName ("HandsSelectionButton")); 
-			weaponList.Add (SelectableWeapons.GetTransformInChildsByName ("WeaponSelectionButton_1")); 
-			weaponList.Add (SelectableWeapons.GetTransformInChildsByName ("WeaponSelectionButton_2")); 
-			weaponList.Add (SelectableWeapons.GetTransformInChildsByName ("WeaponSelectionButton_3")); 
-			weaponList.Add (SelectableWeapons.GetTransformInChildsByName ("WeaponSelectionButton_4")); 
-			weaponList.Add (SelectableWeapons.GetTransformInChildsByName ("WeaponSelectionButton_5")); 
+			weaponList.Add (SystemFunctions.GetTransformInChildsByName (SelectableWeapons, "HandsSelectionButton")); 
+			weaponList.Add (SystemFunctions.GetTransformInChildsByName (SelectableWeapons, "WeaponSelectionButton_1")); 
+			weaponList.Add (SystemFunctions.GetTransformInChildsByName (SelectableWeapons, "WeaponSelectionButton_2")); 
+			weaponList.Add (SystemFunctions.GetTransformInChildsByName (SelectableWeapons, "WeaponSelectionButton_3")); 
+			weaponList.Add (SystemFunctions.GetTransformInChildsByName (SelectableWeapons, "WeaponSelectionButton_4")); 
+			weaponList.Add (SystemFunctions.GetTransformInChildsByName (SelectableWeapons, "WeaponSelectionButton_5")); 
 		}
 		//----------------------
 		void UpdateSelection ()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AppodealAds.Unity.Android;
 
 namespace AppodealAds.Unity.Common
 {
