@@ -1,0 +1,7 @@
+namespace Example
+{
+    public static class Level
+    {
+        public static void Build() { }
+    }
+}
