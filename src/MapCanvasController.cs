@@ -95,12 +95,12 @@ namespace MelsaVex.VRSystem
 
         RectTransform CreateMarkerImage(MapMarker marker)
         {
-            GameObject markerObject = new GameObject("Marker_" + marker.name);
-            RectTransform markerRect = markerObject.AddComponent<RectTransform>();
+            GameObject markerObject = new GameObject("Marker_" + marker.name, typeof(RectTransform), typeof(Image));
+            RectTransform markerRect = markerObject.GetComponent<RectTransform>();
             markerRect.SetParent(markerGroup.MarkerGroupRect, false);
             markerRect.sizeDelta = new Vector2(marker.markerSize, marker.markerSize);
 
-            Image markerImage = markerObject.AddComponent<Image>();
+            Image markerImage = markerObject.GetComponent<Image>();
             markerImage.sprite = marker.markerSprite;
             markerImage.color = marker.markerColor;
 
