@@ -158,14 +158,15 @@ namespace UnityEngine
         {
             foreach (Rigidbody rb in Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList())
                 if (!rb.destroyed) rb.Step(Time.fixedDeltaTime);
-            List<Collider> cs = Live();
+            var cs = Live().Select(c => (c, rb: c.attachedRigidbody, min: c.Center - c.Half - Vector3.one * Mathf.Max(c.Radius, 0), max: c.Center + c.Half + Vector3.one * Mathf.Max(c.Radius, 0))).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < cs.Count; i++)
                 for (int j = i + 1; j < cs.Count; j++)
                 {
-                    Collider a = cs[i], b = cs[j];
-                    Rigidbody ra = a.attachedRigidbody, rbB = b.attachedRigidbody;
+                    var (a, ra, amin, amax) = cs[i];
+                    var (b, rbB, bmin, bmax) = cs[j];
                     if ((ra == null && rbB == null) || (ra != null && ra == rbB)) continue;
+                    if (amax.x < bmin.x || bmax.x < amin.x || amax.y < bmin.y || bmax.y < amin.y || amax.z < bmin.z || bmax.z < amin.z) continue;
                     if (!a.isTrigger && !b.isTrigger && (ra == null || ra.isKinematic) && (rbB == null || rbB.isKinematic)) continue;
                     if (Overlap(a, b)) now.Add((a, b));
                 }
