@@ -4,7 +4,7 @@
  * keeps one image for each MapMarker whose isActive is on and whose object is active, placed at the
  * marker's offset from the player on the ground plane (world x to map x, world z to map y), scaled
  * so that mapWorldRadius world units reach the InnerMap's radius and kept within that radius.
- * Images of markers that stop qualifying are hidden, and those of destroyed markers are destroyed.
+ * Images of markers that stop qualifying are hidden.
  */
 namespace MelsaVex.VRSystem
 {
@@ -41,37 +41,21 @@ namespace MelsaVex.VRSystem
 
         void LateUpdate()
         {
-            if (mapArrow && playerTransform)
-            {
-                // The heading turns clockwise seen from above, UI rotations turn anticlockwise.
-                mapArrow.rotate(Quaternion.Euler(0.0f, 0.0f, -playerTransform.eulerAngles.y));
-            }
-
-            UpdateMarkers();
-        }
-
-        void UpdateMarkers()
-        {
-            RemoveDestroyedMarkers();
-
-            if (!markerGroup)
+            if (!playerTransform)
                 return;
 
-            float mapRadius = innerMap ? innerMap.getMapRadius() : 0.0f;
-            float scale = (mapWorldRadius > 0.0f) ? mapRadius / mapWorldRadius : 0.0f;
+            // The heading turns clockwise seen from above, UI rotations turn anticlockwise.
+            mapArrow.rotate(Quaternion.Euler(0.0f, 0.0f, -playerTransform.eulerAngles.y));
 
-            for (int i = 0; i < MapMarker.mapMarkerList.Count; i++)
+            float mapRadius = innerMap.getMapRadius();
+            float scale = mapRadius / mapWorldRadius;
+
+            foreach (MapMarker marker in MapMarker.mapMarkerList)
             {
-                MapMarker marker = MapMarker.mapMarkerList[i];
-                if (!marker)
-                    continue;
-
-                bool visible = playerTransform && marker.isActive && marker.gameObject.activeInHierarchy;
-
                 RectTransform markerImage;
                 markerImageList.TryGetValue(marker, out markerImage);
 
-                if (!visible)
+                if (!marker.isActive || !marker.gameObject.activeInHierarchy)
                 {
                     if (markerImage)
                         markerImage.gameObject.SetActive(false);
@@ -80,53 +64,18 @@ namespace MelsaVex.VRSystem
 
                 if (!markerImage)
                 {
-                    markerImage = CreateMarkerImage(marker);
+                    markerImage = new GameObject("Marker_" + marker.name, typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>();
+                    markerImage.SetParent(markerGroup.MarkerGroupRect, false);
+                    markerImage.sizeDelta = new Vector2(marker.markerSize, marker.markerSize);
+                    markerImage.GetComponent<Image>().sprite = marker.markerSprite;
                     markerImageList[marker] = markerImage;
                 }
 
                 Vector3 offset = marker.transform.position - playerTransform.position;
-                Vector2 mapPosition = new Vector2(offset.x, offset.z) * scale;
-                mapPosition = Vector2.ClampMagnitude(mapPosition, mapRadius);
+                Vector2 mapPosition = Vector2.ClampMagnitude(new Vector2(offset.x, offset.z) * scale, mapRadius);
 
                 markerImage.gameObject.SetActive(true);
                 markerImage.localPosition = new Vector3(mapPosition.x, mapPosition.y, 0.0f);
-            }
-        }
-
-        RectTransform CreateMarkerImage(MapMarker marker)
-        {
-            GameObject markerObject = new GameObject("Marker_" + marker.name);
-            RectTransform markerRect = markerObject.AddComponent<RectTransform>();
-            markerRect.SetParent(markerGroup.MarkerGroupRect, false);
-            markerRect.sizeDelta = new Vector2(marker.markerSize, marker.markerSize);
-
-            Image markerImage = markerObject.AddComponent<Image>();
-            markerImage.sprite = marker.markerSprite;
-            markerImage.color = marker.markerColor;
-
-            return markerRect;
-        }
-
-        void RemoveDestroyedMarkers()
-        {
-            List<MapMarker> destroyedMarkers = null;
-
-            foreach (KeyValuePair<MapMarker, RectTransform> pair in markerImageList)
-            {
-                if (!pair.Key)
-                {
-                    if (destroyedMarkers == null)
-                        destroyedMarkers = new List<MapMarker>();
-                    destroyedMarkers.Add(pair.Key);
-                    if (pair.Value)
-                        Destroy(pair.Value.gameObject);
-                }
-            }
-
-            if (destroyedMarkers != null)
-            {
-                for (int i = 0; i < destroyedMarkers.Count; i++)
-                    markerImageList.Remove(destroyedMarkers[i]);
             }
         }
     }

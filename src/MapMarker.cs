@@ -1,8 +1,7 @@
 /*
  * Marks an object for the minimap. It adds itself at awake to a static list that
  * MapCanvasController reads, and leaves it when destroyed; the controller shows it only while
- * isActive is on and the object is active, drawn with markerSprite tinted by markerColor at
- * markerSize map units.
+ * isActive is on and the object is active, drawn with markerSprite at markerSize map units.
  */
 namespace MelsaVex.VRSystem
 {
@@ -16,13 +15,11 @@ namespace MelsaVex.VRSystem
 
         public bool isActive = false;
         public Sprite markerSprite;
-        public Color markerColor = Color.white;
         public float markerSize = 10.0f;
 
         void Awake()
         {
-            if (!mapMarkerList.Contains(this))
-                mapMarkerList.Add(this);
+            mapMarkerList.Add(this);
         }
 
         void OnDestroy()
