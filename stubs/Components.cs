@@ -21,6 +21,11 @@ namespace UnityEngine
         public bool applyRootMotion;
         public AnimatorCullingMode cullingMode;
         [NonSerialized] Dictionary<int, (string state, float time)> layers = new Dictionary<int, (string, float)>();
+        [NonSerialized] List<(Transform bone, Quaternion rotation)> pose = new List<(Transform, Quaternion)>();
+
+        // The rig below the animator, in its rest pose: written back every frame before LateUpdate, as the animated pose is.
+        void Awake() { pose = GetComponentsInChildren<Transform>(true).Where(t => t != transform).Select(t => (t, t.localRotation)).ToList(); }
+        internal void WritePose() { foreach (var (bone, rotation) in pose) if (bone) bone.localRotation = rotation; }
 
         public void Play(string state, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {

@@ -88,6 +88,7 @@ namespace StandIn
                 Physics.Step();
             }
             Engine.Call("Update");
+            foreach (Animator a in Engine.Running().OfType<Animator>().ToList()) a.WritePose();
             Engine.Call("LateUpdate");
             GUI.labels.Clear();
             Engine.Call("OnGUI");
