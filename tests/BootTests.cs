@@ -24,22 +24,4 @@ public class BootTests : GameTest
         Assert.True(Find("VersionText").activeInHierarchy);
         Assert.True(Find("StartOption").activeSelf);
     }
-
-    [Fact]
-    public void BeginGameFadesOutAndLoadsTheLevelAtItsStartingPoint()
-    {
-        Scenes.Register();
-        Host.LoadScene(1);
-        Host.Frames(60);
-        Press("BeginGameFromMenuButton");
-        Host.Frames(10);
-        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
-        Assert.True(TransitionCanvas.Singleton.Fading > 0f && TransitionCanvas.Singleton.Fading < 1f);
-        Host.Frames(50);
-        Assert.Equal("Level", SceneManager.GetActiveScene().name);
-        Assert.Equal("Level", SavegamesHandler.Singleton.parameters.lastLoadedScene);
-        Host.Frames(5);
-        Assert.Equal(Level.StartPosition, Find(Level.PlayerName).transform.position);
-        Assert.True(TransitionCanvas.Singleton.Fading < 1f);
-    }
 }

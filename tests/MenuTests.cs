@@ -85,7 +85,7 @@ public class MainMenuTests : GameTest
             Scenes.Menu();
             Find("SceneChanger").GetComponent<SceneChangerButtonHandler>().justLoadDefinedSceneName = justLoadDefined;
         });
-        Host.AddScene("Level", () => { });
+        Host.AddScene("Level", Level.Build);
         Host.AddScene("Chapter2", () => { });
         Host.LoadScene(1);
         Host.Frames(60);
@@ -110,6 +110,7 @@ public class MainMenuTests : GameTest
         Assert.Equal("Level", Now.Scene);
         Assert.Equal("Level", SavedScene());
         Host.Frames(55);
+        Assert.Equal(Level.StartPosition, Find(Level.PlayerName).transform.position);
         Assert.Equal(0f, TransitionCanvas.Singleton.Fading);
         Assert.False(TransitionCanvas.Singleton.GetComponent<Canvas>().enabled);
     }
