@@ -1,0 +1,262 @@
+using System;
+using System.Linq;
+using MelsaVex.VRSystem;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+using Xunit;
+
+public class SceneHelperTests : GameTest
+{
+    static GameObject Node(string name, Transform parent, params Type[] components)
+    {
+        var g = new GameObject(name, components);
+        if (parent != null) g.transform.SetParent(parent, false);
+        return g;
+    }
+
+    static GameObject At(GameObject g, float x, float y, float z) { g.transform.position = new Vector3(x, y, z); return g; }
+
+    static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected + " but was " + actual); }
+
+    static (float, float) Detail() { var t = Find("Terrain").GetComponent<Terrain>(); return (t.heightmapPixelError, t.basemapDistance); }
+
+    static void NoErrors() { Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception") || l.StartsWith("Error")); }
+
+    [Fact]
+    public void SceneryShakesPulsesBobsFliesFacesFollowsAndTurns()
+    {
+        TransformShaker shaker = null, looping = null;
+        GameObject target = null, follower = null, spinner = null, frozen = null, rotator = null, flyer = null;
+        Host.Build(() =>
+        {
+            At(Node("Main Camera", null, typeof(Camera)), 0, 0, -10);
+            shaker = At(Node("Hit", null), 5, 0, 0).AddComponent<TransformShaker>();
+            shaker.loop = false;
+            shaker.shakeSpeed = Mathf.Sqrt(2f) / 0.02f;
+            looping = At(Node("Engine", null), 0, 5, 0).AddComponent<TransformShaker>();
+            Node("Coin", null, typeof(TransformSizer)).transform.localScale = 2 * Vector3.one;
+            At(Node("Buoy", null, typeof(WaterOscilationSimulator)), 0, -1, 0);
+            target = At(Node("Target", null), 2, 2, 10);
+            flyer = Node("Flyby", null);
+            var fly = flyer.AddComponent<AnimatedCamera>();
+            fly.mainTarget = target.transform;
+            fly.speed = 10f;
+            foreach (var p in new[] { new Vector3(0, 0, 0), new Vector3(2, 0, 0), new Vector3(2, 2, 0) })
+                fly.waypointList.Add(At(Node("Waypoint", null), p.x, p.y, p.z).transform);
+            At(Node("Sign", null, typeof(CameraFacer)), 0, 0, 5);
+            follower = Node("Shadow", null, typeof(ObjectFollower));
+            follower.GetComponent<ObjectFollower>().target = target.transform;
+            spinner = Node("Loading", null, typeof(RectTransform), typeof(GuiImageRotator));
+            frozen = Node("Label", spinner.transform, typeof(TransformOrientationFreezer));
+            rotator = Node("Crate", null);
+            rotator.transform.localRotation = Quaternion.Euler(0, 30, 0);
+            rotator.AddComponent<RandomTransformRotator>();
+        });
+        Host.Frames(1);
+        Assert.Equal(new Vector3(5, 0, 0), shaker.transform.localPosition);
+        Assert.All(Host.Objects.Where(g => g.name == "Waypoint"), w => Assert.False(w.activeSelf));
+
+        shaker.Restart();
+        Host.Frames(2);
+        Near(new Vector3(5.1f, 0.1f, 0), shaker.transform.localPosition);
+        Host.Frames(8);
+        Near(new Vector3(5, 0, 0), shaker.transform.localPosition);
+        Near(new Vector3(2, 0.2f, 0), flyer.transform.position);
+        Near((target.transform.position - flyer.transform.position).normalized, flyer.transform.forward);
+
+        var seen = Enumerable.Range(0, 10).Select(_ => { Host.Frames(1); return looping.transform.localPosition; }).ToList();
+        Assert.All(seen, p => Assert.True((p - new Vector3(0, 5, 0)).magnitude <= 0.1f * Mathf.Sqrt(2f) + 1e-4f));
+        Assert.True(seen.Distinct().Count() > 5);
+        Host.Frames(29);                                      // 1 s of game time so far
+        Near(2 * Vector3.one, Find("Coin").transform.localScale);
+        Near(new Vector3(0, -0.9f, 0), Find("Buoy").transform.position);
+        Near(Vector3.back, Find("Sign").transform.forward);
+        target.transform.position = new Vector3(7, 0, 3);
+        Host.Frames(25);
+        Near(2.04f * Vector3.one, Find("Coin").transform.localScale);
+        Near(new Vector3(0, -0.95f, 0), Find("Buoy").transform.position);
+        Near(new Vector3(2, 2, 0), flyer.transform.position);     // stopped at the last waypoint
+        Near(target.transform.position, follower.transform.position);
+        Assert.Equal(135f, spinner.transform.localEulerAngles.z, 1);
+        Near(Vector3.up, frozen.transform.up);
+
+        rotator.transform.localRotation = Quaternion.Euler(0, 90, 0);
+        rotator.SetActive(false);
+        rotator.SetActive(true);
+        Assert.Equal(30f, rotator.transform.localEulerAngles.y, 2);
+        NoErrors();
+    }
+
+    // The least a level holds for TotalHandler to take the player as its main actor.
+    static void Player()
+    {
+        Node("Main Camera", null, typeof(Camera));
+        Node("TotalHandler", null, typeof(TotalHandler), typeof(VehicleHandler));
+        var p = At(Node("Player", null, typeof(Rigidbody), typeof(BoxCollider), typeof(NavMeshAgent), typeof(ViewController), typeof(HumanType)), 0, 0, 0);
+        p.GetComponent<HumanType>().humanType = SystemEnums.cHumanType.manual;
+        foreach (string n in new[] { "Model", "mainFocus", "mainFocusNormal", "mainFocusShooting" }) Node(n, p.transform);
+        p.transform.Find("Model").gameObject.AddComponent<Animator>();
+    }
+
+    static void Level()
+    {
+        Player();
+        Node("DebugOnly", null, typeof(DisableOnGameplay));
+        Node("PcOnly", null, typeof(DisableOnMobile));
+        Node("Marker", null, typeof(Renderer), typeof(DisableRendererOnGameplay));
+        Node("Sun", null, typeof(Light), typeof(DisableShadowsOnMobile));
+        var props = Node("Props", null, typeof(DisableAllChilds));
+        Node("Chair", Node("Table", props.transform).transform);
+        var wreck = Node("Wreck", null, typeof(Rigidbody), typeof(BoxCollider), typeof(DisableAllRigidbodiesInside));
+        Node("Door", wreck.transform, typeof(Rigidbody), typeof(BoxCollider));
+        Node("Leaves", Node("Trees", null, typeof(Renderer), typeof(DisableCastShadowsForAllInside)).transform, typeof(Renderer));
+        var hidden = Node("Secret", null);
+        hidden.SetActive(false);
+        Node("Enabler", null).AddComponent<EnableOnGameplay>().toBeEnabledList.AddRange(new[] { hidden, null });
+        Node("Keeper", null, typeof(DontDestroyOnGameplay));
+        var lamps = Node("Lamps", null);
+        for (int i = 0; i < 40; i++) Node("Lamp", lamps.transform);
+        lamps.AddComponent<ChildActivationRandomizer>().activationProbability = 50;
+        Node("Poster", null, typeof(Renderer)).AddComponent<TextureRandomizer>().textureList.AddRange(new[] { new Texture(), new Texture(), new Texture() });
+        Node("Walker", null, typeof(Animator), typeof(AnimationDesincronyzer));
+        Node("Distances", null, typeof(DistanceDependendentObjectsHandler));
+        At(Node("NearHouse", null, typeof(DistanceDependantObject)), 10, 0, 0);
+        At(Node("FarHouse", null, typeof(DistanceDependantObject)), 500, 0, 0);
+        var trigger = At(Node("Trigger", null, typeof(Renderer), typeof(BoxCollider)), 30, 0, 0).AddComponent<TriggerToEnableThings>();
+        trigger.GetComponent<BoxCollider>().size = 4 * Vector3.one;
+        At(Node("Ball", null, typeof(Rigidbody), typeof(SphereCollider)), 30, 0, 0);     // only the main actor opens it
+        trigger.transformToEnable = Node("Bridge", null).transform;
+        trigger.transformToDisable = Node("Wall", null).transform;
+        var mainScene = Host.Prefab(() => Node("MainScene", null, typeof(MainSceneSingletoner), typeof(DontDestroyOnGameplay)));
+        Node("MainSceneHandler", null).AddComponent<MainSceneHandler>().MainScene = mainScene;
+        Node("Effects", null, typeof(AudioSource), typeof(SpecialMusicAndEffectsHandler));
+        Node("EmptySound", Find("Effects").transform, typeof(AudioSource));
+        var door = At(Node("LevelDoor", null, typeof(Renderer), typeof(BoxCollider), typeof(SceneChanger)), 30, 0, 0).GetComponent<SceneChanger>();
+        door.GetComponent<BoxCollider>().isTrigger = true;
+        door.TransitionSound = AudioClip.Create("whoosh", 44100, 1, 44100, false);
+        door.sceneName = "Other";
+        Node("Icon", door.transform, typeof(NormalMaterial));
+        Node("Terrain", null, typeof(Terrain), typeof(TerrainSetup));
+    }
+
+    [Fact]
+    public void SceneSetUpDisablesEnablesPicksAndKeepsWhatItShould()
+    {
+        Host.AddScene("Level", Level);
+        Host.AddScene("Other", () =>
+        {
+            Node("MainScene", null, typeof(MainSceneSingletoner));
+            Node("Effects", null, typeof(AudioSource), typeof(SpecialMusicAndEffectsHandler));
+        });
+        Host.LoadScene(0);
+        Host.Frames(2);
+        Assert.All(new[] { "DebugOnly", "PcOnly", "Table" }, n => Assert.False(Find(n).activeSelf));
+        Assert.True(Find("Marker").activeSelf);
+        Assert.False(Find("Marker").GetComponent<Renderer>().enabled);
+        Assert.Equal(LightShadows.None, Find("Sun").GetComponent<Light>().shadows);
+        Assert.True(Find("Chair").activeSelf);
+        Assert.All(new[] { "Wreck", "Door" }, n => Assert.True(Find(n).GetComponent<Rigidbody>().isKinematic && !Find(n).GetComponent<Collider>().enabled));
+        Assert.All(new[] { "Trees", "Leaves" }, n => Assert.Equal(UnityEngine.Rendering.ShadowCastingMode.Off, Find(n).GetComponent<Renderer>().shadowCastingMode));
+        Assert.True(Find("Secret").activeSelf);
+        Assert.Contains("WARNING: Null gameobject to be enabled on index 1", Host.Log);
+        var lamps = Find("Lamps").transform.Cast<Transform>().Select(t => t.gameObject.activeSelf).ToList();
+        Assert.Contains(true, lamps);
+        Assert.Contains(false, lamps);
+        Assert.Contains(Find("Poster").GetComponent<Renderer>().material.mainTexture, Find("Poster").GetComponent<TextureRandomizer>().textureList);
+        Assert.InRange(Find("Walker").GetComponent<Animator>().speed, 0.5f, 2f);
+        Assert.Equal((200f, 400f), Detail());
+
+        Assert.True(Find("NearHouse").activeSelf);
+        Assert.False(Find("FarHouse").activeSelf);
+        Assert.False(Find("Bridge").activeSelf);
+        Assert.False(Find("Trigger").GetComponent<Renderer>().enabled);
+        HumanType.Singleton.transform.position = new Vector3(30, 0, 0);
+        Host.Frames(2);
+        Assert.True(Find("Bridge").activeSelf);
+        Assert.False(Find("Wall").activeSelf);
+        HumanType.Singleton.transform.position = new Vector3(450, 0, 0);
+        Host.Frames(1);
+        Assert.False(Find("NearHouse").activeSelf);
+        Assert.True(Find("FarHouse").activeSelf);
+
+        HumanType.Singleton.transform.position = new Vector3(30, 0, 0);
+        Host.Frames(2);
+        Press("ActionButton");
+        Host.Frames(1);
+        var effects = SpecialMusicAndEffectsHandler.Singleton.transform.Find("EmptySound").GetComponent<AudioSource>();
+        Assert.True(effects.isPlaying);
+        Assert.Equal("whoosh", effects.clip.name);
+        Assert.Equal(0.5f, effects.volume);
+
+        Host.LoadScene(1);
+        Host.Frames(1);
+        Assert.NotNull(Find("Keeper"));
+        Assert.Equal("MainScene(Clone)", Assert.Single(Host.Objects, g => g.GetComponent<MainSceneSingletoner>()).name);
+        Assert.Single(Host.Objects, g => g.GetComponent<SpecialMusicAndEffectsHandler>());
+        Assert.True(effects.isPlaying);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ClockOverlayCursorTimeAndCameraFiltersKeepTheirState()
+    {
+        Type[] effects = { typeof(DepthOfField), typeof(ScreenSpaceAmbientOcclusion), typeof(MotionBlur), typeof(DepthOfFieldDeprecated),
+            typeof(EdgeDetection), typeof(VignetteAndChromaticAberration) };
+        Action scene = () =>
+        {
+            Node("Cursor", null, typeof(CursorHandler));
+            Node("Clock", null, typeof(RectTransform), typeof(Text), typeof(GuiSystemTime));
+            Node("Debug", null, typeof(DebugHandler)).GetComponent<DebugHandler>().showSpecialDebug = true;
+            Node("Starter", null, typeof(TimeStarter));
+            var cam = Node("Main Camera", null, typeof(Camera), typeof(BlurOptimized), typeof(CameraHandler), typeof(CameraFiltersHandler));
+            foreach (Type t in effects) cam.AddComponent(t);
+        };
+        Host.AddScene("A", scene);
+        Host.AddScene("B", scene);
+        Time.timeScale = 0f;
+        DebugHandler.DEBUG_1 = "speed 12";
+        Host.LoadScene(0);
+        string before = DateTime.Now.ToShortTimeString();
+        Host.Frames(30);
+        Assert.Contains(Find("Clock").GetComponent<Text>().text, new[] { before, DateTime.Now.ToShortTimeString() });
+        Assert.Equal(1f, Time.timeScale);
+        Assert.InRange(int.Parse(Host.GuiLabels[0]), 49, 50);     // 50 frames a second
+        Assert.Contains("D1: speed 12", Host.GuiLabels);
+        Assert.False(Cursor.visible);
+        var cam = Find("Main Camera");
+        Assert.Equal(new[] { false, false, false, false, true, true }, effects.Select(t => ((Behaviour)cam.GetComponent(t)).enabled));
+        Assert.False(cam.GetComponent<BlurOptimized>().enabled);
+        ((Behaviour)cam.GetComponent(effects[2])).enabled = true;
+        SystemDefines.WE_ARE_ON_SHOPPING = true;
+        Host.Frames(1);
+        Assert.False(((Behaviour)cam.GetComponent(effects[2])).enabled);
+        Assert.True(cam.GetComponent<BlurOptimized>().enabled);
+
+        var first = CursorHandler.Singleton;
+        Cursor.visible = true;
+        Host.LoadScene(1);
+        Host.Frames(1);
+        Assert.Same(first, Assert.Single(Host.Objects.SelectMany(g => g.GetComponents<CursorHandler>())));
+        Assert.False(Cursor.visible);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TerrainIsFinerWhileTheMainActorFlies()
+    {
+        Host.Build(() =>
+        {
+            Player();
+            var heli = Node("Helicopter", null, typeof(DrivableForcer));
+            heli.AddComponent<DrivableType>().controllableType = SystemEnums.cControllableType.airDrivable;
+            Node("ActorStrikerType", heli.transform);
+            Node("Terrain", null, typeof(Terrain), typeof(TerrainSetup));
+        });
+        Host.Frames(2);
+        Assert.Equal("Helicopter", TotalHandler.Singleton.MainActor.name);
+        Assert.Equal((20f, 2000f), Detail());
+        NoErrors();
+    }
+}
