@@ -82,7 +82,7 @@ namespace StandIn
             Time.time += Time.deltaTime;
             Time.timeSinceLevelLoad += Time.deltaTime;
             Engine.Call(null);
-            if (Time.timeScale > 0f)
+            for (Time.fixedDue += Time.deltaTime; Time.fixedDue >= Time.fixedDeltaTime - 1e-5f; Time.fixedDue -= Time.fixedDeltaTime)
             {
                 Engine.Call("FixedUpdate");
                 Physics.Step();

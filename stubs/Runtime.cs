@@ -12,14 +12,15 @@ namespace UnityEngine
         public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
         public static float deltaTime { get { return FrameTime * scale; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get { return FrameTime * scale; } }
+        public static float fixedDeltaTime { get { return FrameTime; } }
+        internal static float fixedDue;
         public static float unscaledDeltaTime { get { return FrameTime; } }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; internal set; }
-        internal static void Reset() { scale = 1f; time = unscaledTime = timeSinceLevelLoad = 0f; frameCount = 0; }
+        internal static void Reset() { scale = 1f; time = unscaledTime = timeSinceLevelLoad = fixedDue = 0f; frameCount = 0; }
     }
 
     public enum KeyCode { None, Return, Escape, Space, R }
