@@ -14,9 +14,6 @@ namespace MelsaVex.VRSystem
 	{
 		[Header("Order of the mission, and its entry in the missions file (0 to MAX_MISSIONS - 1)")]
 		public int index = 0;
-		[Header("Texts shown when the mission starts and when it is completed")]
-		public string startingText = "MISSION STARTED";
-		public string endingText = "MISSION COMPLETED";
 		// Set by MissionHandler: the mission is available to be started
 		[HideInInspector] public bool missionEnabled = false;
 
@@ -46,7 +43,6 @@ namespace MelsaVex.VRSystem
 
 		public virtual void Reset()
 		{
-			missionWorking = false;
 		}
 
 		// The marker shows while the mission is available and not yet started
@@ -58,10 +54,6 @@ namespace MelsaVex.VRSystem
 		// The mission is still to do in the missions file
 		public bool GetToDoMission()
 		{
-			if (MissionDiskSaver.Singleton == null)
-				return false;
-			if (index < 0 || index >= MissionDiskSaver.Singleton.listOfMissionsToBeDone.Count)
-				return false;
 			return MissionDiskSaver.Singleton.listOfMissionsToBeDone[index] == 1;
 		}
 
@@ -70,24 +62,7 @@ namespace MelsaVex.VRSystem
 			return missionWorking;
 		}
 
-		void OnTriggerEnter(Collider col)
-		{
-			CheckMainActorInside(col);
-		}
-
 		void OnTriggerStay(Collider col)
-		{
-			CheckMainActorInside(col);
-		}
-
-		void OnTriggerExit(Collider col)
-		{
-			if(TotalHandler.Singleton && TotalHandler.Singleton.MainActor)
-				if(col.gameObject == TotalHandler.Singleton.MainActor.gameObject)
-					weAreInsideTriggerCounter = 0.0f;
-		}
-
-		void CheckMainActorInside(Collider col)
 		{
 			if(TotalHandler.Singleton && TotalHandler.Singleton.MainActor)
 				if(col.gameObject == TotalHandler.Singleton.MainActor.gameObject)
@@ -100,19 +75,17 @@ namespace MelsaVex.VRSystem
 			MissionHandler.Singleton.SetActualEnabledMission(this);
 
 			if(startingTextOn && NormalInformationHandler.Singleton)
-				NormalInformationHandler.Singleton.ShowSpecialInformation(startingText, 3.0f);
+				NormalInformationHandler.Singleton.ShowSpecialInformation("MISSION STARTED", 3.0f);
 			if(startingSoundOn)
 				MissionHandler.Singleton.PlayMissionStartedSound();
 		}
 
 		protected void Finish()
 		{
-			if(!missionWorking)
-				return;
 			missionWorking = false;
 
 			if(endingTextOn && NormalInformationHandler.Singleton)
-				NormalInformationHandler.Singleton.ShowSpecialInformation(endingText, 3.0f);
+				NormalInformationHandler.Singleton.ShowSpecialInformation("MISSION COMPLETED", 3.0f);
 			if(endingSoundOn)
 				MissionHandler.Singleton.PlayMissionCompletedSound();
 
@@ -122,18 +95,15 @@ namespace MelsaVex.VRSystem
 				MissionHandler.Singleton.PlayGetMoneySoundSound();
 			}
 
-			if(GetToDoMission())
-			{
-				MissionDiskSaver.Singleton.listOfMissionsToBeDone[index] = 0;
-				MissionDiskSaver.Singleton.SaveConfig();
-			}
+			MissionDiskSaver.Singleton.listOfMissionsToBeDone[index] = 0;
+			MissionDiskSaver.Singleton.SaveConfig();
 
 			MissionHandler.Singleton.Reset();
 		}
 
 		void Update()
 		{
-			if(TotalHandler.Singleton && TotalHandler.Singleton.MainActor && MissionHandler.Singleton && MissionDiskSaver.Singleton != null)
+			if(TotalHandler.Singleton && TotalHandler.Singleton.MainActor)
 			{
 				if(missionWorking)
 				{
