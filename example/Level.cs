@@ -41,6 +41,7 @@ namespace Example
             actors.HumanTypePrefabList.Add(human.GetComponent<HumanType>());
             actors.PolicemanPrefabList.Add(policeman.GetComponent<HumanType>());
             Obj("VehicleHandler", null, typeof(VehicleHandler));
+            Obj("VRInputHandler", null, typeof(VRInputHandler));
             var weaponHandler = Obj("WeaponHandler", null, typeof(WeaponHandler)).GetComponent<WeaponHandler>();
             weaponHandler.weaponContainerPrefab = weapons;
             weaponHandler.bulletPrefab = bullet;
@@ -60,7 +61,7 @@ namespace Example
 
             // The world.
             Hud();
-            GameObject camera = Obj(CameraName, null, new Vector3(0, 2, -5), typeof(Camera), typeof(BlurOptimized), typeof(CameraHandler));
+            GameObject camera = Obj(CameraName, null, new Vector3(0, 2, -5), typeof(Camera), typeof(BlurOptimized), typeof(CameraHandler), typeof(VRDisabler));
             camera.tag = "MainCamera";
             Obj(StartName, null, StartPosition, typeof(Renderer), typeof(StartingPoint));
             Human(PlayerName, SystemEnums.cHumanType.manual);
@@ -244,9 +245,15 @@ namespace Example
             Uis(Ui("LifeBar", up, typeof(LifeBarHandle)).transform, Images, "LifeBarFull");
             Uis(Ui("PoliceStars", up).transform, new[] { typeof(RawImage) }, "Stars_0", "Stars_1", "Stars_2", "Stars_3", "Stars_4");
             Uis(gui, FadingImages, "HitReceiveBackGround", "DeadBackGround");
+            // VR: the menu (VRGui) with its hold-to-press button, the loading bar, the crosshair, the cursor
+            // that the gravity moves (its left-eye part is what presses), and a VR-only eye frame copied for the right eye.
             Transform vr = Ui("VRGui", gui).transform;
-            Uis(Ui("VR_Loading", vr).transform, Texts, "VR_LoadingBarPercentajeLeft", "VR_LoadingBarPercentajeRight", "VR_LoadingBarTextLeft", "VR_LoadingBarTextRight");
-            Uis(vr, Images, "VR_Crosshair", "VR_Cursor", "VR_Cursor_Left");
+            var resume = (RectTransform)Ui("ContinueButtonFromVR", vr, typeof(Image), typeof(VRButton)).transform;
+            resume.localPosition = new Vector3(966, 1000, 0); // above the cursor's rest point (966, 600)
+            Uis(Ui("VR_Loading", gui).transform, Texts, "VR_LoadingBarPercentajeLeft", "VR_LoadingBarPercentajeRight", "VR_LoadingBarTextLeft", "VR_LoadingBarTextRight");
+            Uis(gui, Images, "VR_Crosshair");
+            Uis(Ui("VR_Cursor", gui, typeof(Image)).transform, Images, "VR_Cursor_Left");
+            Ui("VREyeFrame", hud, typeof(Image), typeof(VRDisabler), typeof(VRGUICloner));
 
             Transform info = Ui("NormalInformation", hud, typeof(NormalInformationHandler)).transform;
             Uis(info, FadingImages, "BasicInformationBackGround", "SpecialInformationBackGround", "StartMissionButton");

@@ -18,7 +18,7 @@ namespace MelsaVex.VRSystem
 		//---------------
 		void Awake ()
 		{
-			if (GeneralConfig.VR_ENABLED) gameObject.SetActive (false);
+			if (!GeneralConfig.VR_ENABLED) gameObject.SetActive (false);
 		}
 		//---------------
 		void OnDestroy ()
@@ -54,6 +54,7 @@ namespace MelsaVex.VRSystem
 				if (rt.position.y > top) pressed = false;
 				if (rt.position.y < bottom) pressed = false;
 
+				buttonList[i].GetComponent<VRButton>().Pressing = pressed;
 				if (pressed) 
 				{
 					lastPressedButton = buttonList[i].GetComponent<VRButton>();
@@ -78,6 +79,7 @@ namespace MelsaVex.VRSystem
 					if (enableCursorCounter >= GeneralConfig.TIME_FOR_VR_ACTIONS)
 					{
 						SystemDefines.WE_ARE_ON_VR_MENU = true;
+						enableCursorCounter = 0f;
 					}
 				}
 			}
