@@ -84,8 +84,10 @@ namespace StandIn
             Engine.Call(null);
             for (Time.fixedDue += Time.deltaTime; Time.fixedDue >= Time.fixedDeltaTime - 1e-5f; Time.fixedDue -= Time.fixedDeltaTime)
             {
+                Time.inFixedStep = true;
                 Engine.Call("FixedUpdate");
                 Physics.Step();
+                Time.inFixedStep = false;
             }
             Engine.Call("Update");
             foreach (Animator a in Engine.Running().OfType<Animator>().ToList()) a.WritePose();

@@ -10,10 +10,11 @@ namespace UnityEngine
         internal const float FrameTime = 0.02f;
         static float scale = 1f;
         public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
-        public static float deltaTime { get { return FrameTime * scale; } }
+        public static float deltaTime { get { return inFixedStep ? FrameTime : FrameTime * scale; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get { return FrameTime; } }
         internal static float fixedDue;
+        internal static bool inFixedStep;
         public static float unscaledDeltaTime { get { return FrameTime; } }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
