@@ -192,8 +192,8 @@ namespace Example
 
         //------------------------------------------------------------------------------------------
         // A car with its vehicle physics, the parts CarType switches (Important, MainBody, FakeBody), the
-        // striker that hits what it drives over, and a trigger that finds the player beside it.
-        static GameObject Car(Vector3 at)
+        // striker that hits what it drives over, a trigger that finds the player beside it, and the steering wheel.
+        public static GameObject Car(Vector3 at)
         {
             GameObject g = Obj(CarName, null, at, typeof(Rigidbody), typeof(VehicleParent), typeof(VehicleAssist), typeof(VehicleInputCatcher), typeof(FlipControl), typeof(MobileInputGet));
             Box(g, new Vector3(0, 1, 0), new Vector3(5, 3, 7), true);
@@ -204,6 +204,7 @@ namespace Example
             Box(Obj("FakeBody", g.transform, typeof(Renderer)), new Vector3(0, 0.75f, 0), new Vector3(2, 1.5f, 4.4f));
             Box(Obj("ActorStrikerType", g.transform, typeof(ActorStrikerType)), new Vector3(0, 0.75f, 0), new Vector3(2.2f, 1.5f, 4.6f), true);
             Obj("mainFocus", g.transform, new Vector3(0, 1, 0));
+            Obj("SteeringWheel", g.transform, new Vector3(-0.4f, 1.1f, 0.5f), typeof(SteeringWheelWithArms));
             g.AddComponent<CarType>().controllableType = SystemEnums.cControllableType.landDrivable;
             return g;
         }

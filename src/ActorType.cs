@@ -22,7 +22,7 @@ namespace MelsaVex.VRSystem
 		protected bool isABoat = false;
 		//_______________
 		private void Awake(){
-			specificKey++;
+			singletonKey++;
 			specificKey = singletonKey;
 			AwakeExpanded();
 		}
@@ -38,7 +38,7 @@ namespace MelsaVex.VRSystem
 		//________________
 		public int SelectedWeaponIndex{ get{ return selectedWeaponIndex; } set{ selectedWeaponIndex = value; } }
 		public float TargetRotation2D{ get{ return targetRotation2D; } set{ targetRotation2D = value; } }
-		public int SingletonKey{ get{ return singletonKey; } } 
+		public int SingletonKey{ get{ return specificKey; } } 
 		public ActorTypeGeneratorPoint LinkedActorTypeGeneratorPoint{ 
 			get{ return this.ActorTypeGeneratorPoint; }
 			set{ this.ActorTypeGeneratorPoint = value; }

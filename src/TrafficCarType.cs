@@ -28,7 +28,7 @@ public class TrafficCarType : MonoBehaviour {
     }
     private void OnTriggerStay (Collider col) {
         TrafficCarWaypoint wy = col.GetComponent<TrafficCarWaypoint> ();
-        if (wy && actualWaypoint && wy.gameObject != actualWaypoint.gameObject) {
+        if (wy && (!actualWaypoint || wy.gameObject != actualWaypoint.gameObject)) {
             actualWaypoint = wy;
         }
     }

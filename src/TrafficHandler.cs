@@ -115,7 +115,7 @@ namespace MelsaVex.VRSystem
                     DrivableType carType = trafficCarList[i];
 
                     carType.SplineCounter += actualVehicleSpeed * Time.deltaTime;
-                    if(carType.SplineCounter > mainSplineFunction.TotalLength) carType.SplineCounter = mainSplineFunction.TotalLength - carType.SplineCounter;
+                    if(carType.SplineCounter > mainSplineFunction.TotalLength) carType.SplineCounter = carType.SplineCounter - mainSplineFunction.TotalLength;
 
                     if (carType && TotalHandler.Singleton.MainActor.gameObject != carType.gameObject)
                     {

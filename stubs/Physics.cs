@@ -21,6 +21,7 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool freezeRotation;
         public float mass = 1f;
+        public float drag;
         public RigidbodyConstraints constraints;
 
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
@@ -29,6 +30,7 @@ namespace UnityEngine
         internal void Step(float dt)
         {
             if (isKinematic || dt <= 0f) return;
+            velocity *= Mathf.Clamp01(1f - drag * dt);
             Vector3 v = velocity;
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;

@@ -104,6 +104,7 @@ namespace UnityEngine
         public Transform root { get { return parentT == null ? this : parentT.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
+        public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
         public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
         public bool IsChildOf(Transform p) { return this == p || (parentT != null && parentT.IsChildOf(p)); }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
