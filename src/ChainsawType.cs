@@ -49,8 +49,7 @@ public class ChainsawType : ActorStrikerType
                 StrikerEnabled = false;
                 cameraFOVTarget = Mathf.Lerp(cameraFOVTarget, 45, 10 * Time.deltaTime);
             }
-            // The cast truncates, so an eased 44.9 is applied as 44.
-            HumanType.Singleton.cameraFOV = (int)cameraFOVTarget;
+            HumanType.Singleton.cameraFOV = Mathf.RoundToInt(cameraFOVTarget);
             GetComponent<AudioSource>().volume = Mathf.Lerp(GetComponent<AudioSource>().volume, 0, 10 * Time.deltaTime);
         }
         // This runs even without a human, and the counter keeps falling below zero with no floor.
