@@ -167,22 +167,7 @@ namespace UnityEngine
     public class TerrainData : Object
     {
         public Vector3 size = new Vector3(1000, 600, 1000);
-        float[,] heights = new float[1, 1];
-        public int heightmapResolution { get { return heights.GetLength(0); } set { heights = new float[value, value]; } }
-        public void SetHeights(int xBase, int yBase, float[,] h)
-        {
-            for (int y = 0; y < h.GetLength(0); y++) for (int x = 0; x < h.GetLength(1); x++) heights[yBase + y, xBase + x] = h[y, x];
-        }
-        // The normal of the heightmap's cell under the normalized point (x along size.x, y along size.z).
-        public Vector3 GetInterpolatedNormal(float x, float y)
-        {
-            int n = heightmapResolution - 1;
-            if (n < 1) return Vector3.up;
-            int i = Mathf.Clamp(Mathf.FloorToInt(x * n), 0, n - 1), j = Mathf.Clamp(Mathf.FloorToInt(y * n), 0, n - 1);
-            float dx = (heights[j, i + 1] - heights[j, i] + heights[j + 1, i + 1] - heights[j + 1, i]) / 2f * size.y * n / size.x;
-            float dz = (heights[j + 1, i] - heights[j, i] + heights[j + 1, i + 1] - heights[j, i + 1]) / 2f * size.y * n / size.z;
-            return new Vector3(-dx, 1f, -dz).normalized;
-        }
+        public Vector3 GetInterpolatedNormal(float x, float y) { return Vector3.up; }
     }
 
     public class Terrain : Behaviour

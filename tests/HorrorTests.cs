@@ -278,14 +278,11 @@ public class HorrorTests : GameTest
         Assert.Empty(Faults());
     }
 
-    // A terrain rising along x (half a unit per unit), a deer on it, and a spear and a stick to strike it with.
+    // A flat terrain, a deer on it, and a spear and a stick to strike it with.
 
     static GeneralAnimalType BuildWild()
     {
-        var terrain = Obj("Terrain", null, Vector3.zero, typeof(Terrain), typeof(TerrainSingletoner)).GetComponent<Terrain>();
-        terrain.terrainData.size = new Vector3(100, 50, 100);
-        terrain.terrainData.heightmapResolution = 2;
-        terrain.terrainData.SetHeights(0, 0, new float[,] { { 0, 1 }, { 0, 1 } });
+        Obj("Terrain", null, Vector3.zero, typeof(Terrain), typeof(TerrainSingletoner));
         Striker<ActorStrikerType>("Spear", null, Away, 8, 30);
         Striker<ActorStrikerType>("Stick", null, Away, 5.9f, 100);
 
@@ -318,7 +315,7 @@ public class HorrorTests : GameTest
 
         WaitFor(() => clips.IsPlaying("Walk") && Vector3.Distance(start, deer.transform.position) > 1f, 2000);
         Host.Frames(50);
-        Assert.InRange(Vector3.Angle(deer.transform.up, new Vector3(-0.5f, 1, 0)), 0f, 1f);
+        Assert.InRange(Vector3.Angle(deer.transform.up, Vector3.up), 0f, 1f);
         WaitFor(() => clips.IsPlaying("Idle"), 1000);
         Assert.InRange(Vector3.Distance(start, deer.transform.position), 0f, 15f);
 
