@@ -1,6 +1,7 @@
 // Stand-in for the Appodeal ad SDK: no network. Once an ad type is initialized and has a listener,
 // show() answers true and "plays" the video: Shown, Finished and Closed reach the listener on a
-// later frame, pumped by a hidden GameObject.
+// later frame, pumped by a hidden GameObject. While failLoading is set, no video loads: show() answers
+// false and the listener hears FailedToLoad on a later frame.
 using System.Collections.Generic;
 using UnityEngine;
 using AppodealAds.Unity.Common;
@@ -20,6 +21,7 @@ namespace AppodealAds.Unity.Api
         {
             public int adType;
             public int shownFrame;
+            public bool failed;
         }
 
         private static int initializedTypes;
@@ -28,6 +30,9 @@ namespace AppodealAds.Unity.Api
         private static IRewardedVideoAdListener rewardedListener;
         private static readonly List<PendingAd> pending = new List<PendingAd>();
         private static AppodealCallbackPump pump;
+
+        // Host side: no video can be loaded (no network, no fill).
+        public static bool failLoading;
 
         public static void initialize(string appKey, int adTypes)
         {
@@ -76,14 +81,14 @@ namespace AppodealAds.Unity.Api
                 return false;
             }
 
-            pending.Add(new PendingAd { adType = adType, shownFrame = Time.frameCount });
+            pending.Add(new PendingAd { adType = adType, shownFrame = Time.frameCount, failed = failLoading });
             if (pump == null)
             {
                 GameObject go = new GameObject("AppodealCallbackPump");
                 pump = go.AddComponent<AppodealCallbackPump>();
                 Object.DontDestroyOnLoad(go);
             }
-            return true;
+            return !failLoading;
         }
 
         // Forgets initialization, listeners and videos not yet delivered.
@@ -93,6 +98,7 @@ namespace AppodealAds.Unity.Api
             skippableListener = null;
             nonSkippableListener = null;
             rewardedListener = null;
+            failLoading = false;
             pending.Clear();
             if (pump != null)
             {
@@ -113,7 +119,13 @@ namespace AppodealAds.Unity.Api
             pending.RemoveAll(ad => ad.shownFrame < Time.frameCount);
             foreach (PendingAd ad in due)
             {
-                if (ad.adType == REWARDED_VIDEO && rewardedListener != null)
+                if (ad.failed)
+                {
+                    if (ad.adType == REWARDED_VIDEO && rewardedListener != null) rewardedListener.onRewardedVideoFailedToLoad();
+                    else if (ad.adType == NON_SKIPPABLE_VIDEO && nonSkippableListener != null) nonSkippableListener.onNonSkippableVideoFailedToLoad();
+                    else if (ad.adType == SKIPPABLE_VIDEO && skippableListener != null) skippableListener.onSkippableVideoFailedToLoad();
+                }
+                else if (ad.adType == REWARDED_VIDEO && rewardedListener != null)
                 {
                     rewardedListener.onRewardedVideoShown();
                     rewardedListener.onRewardedVideoFinished(RewardAmount, RewardName);

@@ -157,7 +157,7 @@ namespace UnityEngine
         internal static void Step()
         {
             foreach (Rigidbody rb in Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToList())
-                if (!rb.destroyed) rb.Step(Time.fixedDeltaTime);
+                if (!rb.destroyed) rb.Step(Time.deltaTime);
             var cs = Live().Select(c => (c, rb: c.attachedRigidbody, min: c.Center - c.Half - Vector3.one * Mathf.Max(c.Radius, 0), max: c.Center + c.Half + Vector3.one * Mathf.Max(c.Radius, 0))).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < cs.Count; i++)

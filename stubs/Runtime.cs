@@ -12,7 +12,8 @@ namespace UnityEngine
         public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
         public static float deltaTime { get { return FrameTime * scale; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get { return FrameTime * scale; } }
+        // The fixed step setting, which timeScale leaves alone as in Unity; the one physics step a frame moves by deltaTime.
+        public static float fixedDeltaTime { get { return FrameTime; } }
         public static float unscaledDeltaTime { get { return FrameTime; } }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }

@@ -53,7 +53,7 @@ public class VehicleParent : MonoBehaviour
     void FixedUpdate()
     {
         Rigidbody rb = GetComponent<Rigidbody>();
-        float dt = Time.fixedDeltaTime;
+        float dt = Time.deltaTime;
         float boost = boostInput ? boostFactor : 1f;
         speed = VehicleMotion.ForwardSpeed(transform, rb, speed);
         speed = VehicleMotion.NextSpeed(speed, accelInput, brakeInput, ebrakeInput,
@@ -123,7 +123,7 @@ public class BikeControl : MonoBehaviour
     void FixedUpdate()
     {
         Rigidbody rb = GetComponent<Rigidbody>();
-        float dt = Time.fixedDeltaTime;
+        float dt = Time.deltaTime;
         float steer = VehicleMotion.SteerInput();
         speed = VehicleMotion.ForwardSpeed(transform, rb, speed);
         speed = VehicleMotion.NextSpeed(speed, VehicleMotion.AccelInput(), VehicleMotion.BrakeInput(), 0f,
@@ -165,7 +165,7 @@ public class HelicopterController : MonoBehaviour
     void FixedUpdate()
     {
         Rigidbody rb = GetComponent<Rigidbody>();
-        float dt = Time.fixedDeltaTime;
+        float dt = Time.deltaTime;
         speed = VehicleMotion.ForwardSpeed(transform, rb, speed);
         speed = VehicleMotion.NextSpeed(speed, VehicleMotion.AccelInput(), VehicleMotion.BrakeInput(), 0f,
             topSpeed, acceleration, brakeDeceleration, dt);
