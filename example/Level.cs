@@ -261,6 +261,9 @@ namespace Example
             Transform selectable = Ui("SelectableWeapons", Ui("WeaponSelector", hud, typeof(WeaponSelectorHandler)).transform).transform;
             Uis(selectable, Images, "HandsSelectionButton", "Weapon_selector", "ContinueButtonFromWeaponSelector", "GoToMainMenuButtonFromWeaponSelector");
             Uis(Ui("Weapons", selectable).transform, Images, "WeaponSelectionButton_1", "WeaponSelectionButton_2", "WeaponSelectionButton_3", "WeaponSelectionButton_4", "WeaponSelectionButton_5");
+            // The selector's buttons in a row, hands first, so that its mark shows which one is chosen.
+            selectable.Find("HandsSelectionButton").localPosition = new Vector3(-300, 0, 0);
+            for (int i = 0; i < 5; i++) selectable.Find("Weapons").GetChild(i).localPosition = new Vector3(-200 + 100 * i, 0, 0);
         }
     }
 }

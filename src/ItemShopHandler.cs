@@ -193,7 +193,7 @@ namespace MelsaVex.VRSystem
 			if (SystemDefines.WE_ARE_ON_SHOPPING) {
 				SystemFunctions.SetTransformPosition (GuiHandler.Singleton.transform, GeneralDefines.HIDDEN_POSITION);
 				UpdateShooping ();
-			} else {
+			} else if (!SystemDefines.WE_ARE_ON_SELECTING_WEAPON) {
 				SystemFunctions.SetTransformPosition (GuiHandler.Singleton.transform, Vector3.zero);
 					
 			}

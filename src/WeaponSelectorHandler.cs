@@ -101,7 +101,7 @@ namespace MelsaVex.VRSystem
 						
 						UpdateSelection ();
 					}
-					else 
+					else if (!SystemDefines.WE_ARE_ON_SHOPPING)
 					{
 						SystemFunctions.SetTransformPosition (GuiHandler.Singleton.transform, Vector3.zero);
 						
