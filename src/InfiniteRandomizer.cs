@@ -16,10 +16,9 @@ public class InfiniteRandomizer : MonoBehaviour
     List<Transform> RandomObjectZoneList = new List<Transform>();
 
     /// <summary>
-    /// Awake copies laneIndex into the MovableObject children, so a value set after Awake does not
-    /// reach them.
+    /// Also hands the lane to the MovableObject children, since Instantiate has already run Awake.
     /// </summary>
-    public int LaneIndexForInfiniteRandomizer { set { laneIndex = value; } }
+    public int LaneIndexForInfiniteRandomizer { set { laneIndex = value; foreach (MovableObject movable in GetComponentsInChildren<MovableObject>(true)) movable.LaneIndexForMovableObject = value; } }
 
     void Awake()
     {

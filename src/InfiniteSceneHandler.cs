@@ -228,7 +228,7 @@ namespace MelsaVex.VRSystem
                 BackLimit.GetComponent<Renderer>().enabled = false;
             }
 
-            targetCurveX = (curveRangeX.x * 1000 + UnityEngine.Random.Range(0, 2 * curveRangeX.y)) / 1000;
+            targetCurveX = (curveRangeX.x * 1000 + UnityEngine.Random.Range(0, 2 * curveRangeX.y * 1000)) / 1000;
             // With the default curveRangeY of (-4, 4) this is (-4000 plus a value from 0 to 8000)
             // / 1000, a Y target from -4 to 4.
             targetCurveY = (curveRangeY.x * 1000 + UnityEngine.Random.Range(0, 2 * curveRangeY.y * 1000)) / 1000;
@@ -259,7 +259,7 @@ namespace MelsaVex.VRSystem
             {
                 // Range with int arguments excludes the top, so the counter restarts at 4 to 8.
                 targetCurveCounter = UnityEngine.Random.Range(4, 9);
-                targetCurveX = (curveRangeX.x * 1000 + UnityEngine.Random.Range(0, 2 * curveRangeX.y)) / 1000;
+                targetCurveX = (curveRangeX.x * 1000 + UnityEngine.Random.Range(0, 2 * curveRangeX.y * 1000)) / 1000;
                 targetCurveY = (curveRangeY.x * 1000 + UnityEngine.Random.Range(0, 2 * curveRangeY.y * 1000)) / 1000;
             }
 
