@@ -1,6 +1,6 @@
 /*
- * When any drivable enters, repairs that vehicle's VehicleDamage, adds 50 health to the player
- * character and hides this repairer until something such as BulletTimeZone reactivates it. Needs
+ * When any drivable enters, repairs that vehicle's VehicleDamage, adds 50 health to the main actor
+ * and hides this repairer until something such as BulletTimeZone reactivates it. Needs
  * InfiniteSceneHandler present.
  */
 using UnityEngine;
@@ -26,7 +26,7 @@ public class CarReparer : MonoBehaviour {
 				// se lo esta reparando
 				_vehicleDamage.Repair();
 			}
-			HumanType.Singleton.Health += 50.0f;
+			TotalHandler.Singleton.MainActor.Health += 50.0f;
 			this.gameObject.SetActive(false);
 		}
 	}

@@ -293,10 +293,12 @@ public class RunnerTests : GameTest
         EnterTheCarAndDrive();
         Assert.Equal(40f, runner.Health, 3);
         VehicleDamage damage = car.GetComponent<VehicleDamage>();
+        TotalHandler.Singleton.MainActor.Health = 20f;
         Until(() => damage.damage > 0);
         Until(() => !reparer.activeSelf);
         Assert.Equal(0f, damage.damage);
-        Assert.Equal(90f, runner.Health, 3);
+        Assert.Equal(70f, TotalHandler.Singleton.MainActor.Health, 3);
+        Assert.Equal(40f, runner.Health, 3);
         Transform cam = Find("SlowCamera").transform;
         Assert.False(cam.gameObject.activeSelf);
         Until(() => Time.timeScale == 0.2f);
