@@ -75,28 +75,8 @@ namespace MelsaVex.VRSystem
 		string GetConfigFilePath() {
 			string path = Application.persistentDataPath + "/" + configFileName;
 
-			CreateFileIfNotExists (path);
+			SavegamesHandler.CreateFileIfNotExists (path);
 			return path;
-		}
-
-		// Create an empty file if it can't be read
-		void CreateFileIfNotExists(string filePath) {
-			try
-			{
-				StreamReader reader;
-
-				reader = new StreamReader (filePath);
-				reader.Read();
-				reader.Close();
-
-			}
-			catch (Exception)
-			{
-				Debug.Log ("Create file in " + filePath);
-				StreamWriter writer = new StreamWriter (filePath);
-				writer.Close();
-			}
-
 		}
 
 		// Read one parameter from the file, def when it is missing or not a number

@@ -106,7 +106,7 @@ namespace MelsaVex.VRSystem
 		}
 
 		// Create an empty file if it can't be read
-		void CreateFileIfNotExists(string filePath) {
+		public static void CreateFileIfNotExists(string filePath) {
 			try
 			{
 				StreamReader reader;
