@@ -774,7 +774,7 @@ namespace MelsaVex.VRSystem
 			Rigidbody rb = sphereCollider.gameObject.AddComponent<Rigidbody>();
 			rb.isKinematic = true;
 			ActorStrikerType actorStrikerType = sphereCollider.gameObject.AddComponent<ActorStrikerType>();
-			actorStrikerType.speed = 4.0f;
+			actorStrikerType.speed = 6.0f;
 			actorStrikerType.damage = actorStrikerDamage;
 			actorStrikerType.affectsToMainActor = humanType == SystemEnums.cHumanType.AI;
 			manualActorStrikers.Add (actorStrikerType);
