@@ -47,12 +47,12 @@ namespace MelsaVex.VRSystem
 
         public void ShowTextTypeA(string text, float time)
         {
-            if (NormalInformationHandler.Singleton) NormalInformationHandler.Singleton.ShowBasicInformation(text, time);
+            NormalInformationHandler.Singleton.ShowBasicInformation(text, time);
         }
 
         public void ShowTextTypeB(string text, float time)
         {
-            if (NormalInformationHandler.Singleton) NormalInformationHandler.Singleton.ShowSpecialInformation(text, time);
+            NormalInformationHandler.Singleton.ShowSpecialInformation(text, time);
         }
 
         void RetrieveMainObjects()
