@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Example;
 using MelsaVex.VRSystem;
 using StandIn;
@@ -54,10 +53,7 @@ public class MissionTests : GameTest
     static int Money() { return SavegamesHandler.Singleton.parameters.playerMoney; }
     static string Special() { return Find("SpecialInformationText").GetComponent<Text>().text; }
     static bool StartButtonShown() { return Find("StartMissionButton").activeSelf; }
-    static string State(Mission_StoleSomething m)
-    {
-        return typeof(Mission_StoleSomething).GetField("ownState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m).ToString();
-    }
+    static string Basic() { return Find("BasicInformationText").GetComponent<Text>().text; }
 
     [Fact]
     public void OnlyTheFirstMissionToDoIsAvailableAndOnlyTheRunningOneStaysWhileItRuns()
@@ -123,30 +119,30 @@ public class MissionTests : GameTest
         Host.Frames(2);
         Assert.True(car.activeSelf);
         Assert.Equal("MISSION STARTED", Special());
-        Assert.Equal("driveVehicleFar", State(steal));
+        Assert.Equal("FIND THE VEHICLE!", Basic());
 
         // Driven south until more than 600 units from where it stood.
         Click("EnterOrExitVehicleButton");
         Host.Frames(2);
         Assert.Same(steal.vehicleToStole, TotalHandler.Singleton.MainActor);
+        Assert.EndsWith("m", Basic());
         Press("AccelerationButton");
-        for (int i = 0; i < 2000 && State(steal) == "driveVehicleFar"; i++) Host.Frames(1);
+        for (int i = 0; i < 2000 && Basic() != "LEAVE THE VEHICLE!"; i++) Host.Frames(1);
         Release("AccelerationButton");
         float driven = Vector3.Distance(car.transform.position, StolenAt);
         Assert.True(driven > 600 && driven < 602, "driven " + driven);
-        Assert.Equal("leaveTheCar", State(steal));
         Press("BrakeButton");
         Host.Frames(100);
         Release("BrakeButton");
-        Assert.Equal("leaveTheCar", State(steal));
+        Assert.Equal("LEAVE THE VEHICLE!", Special());
 
         // Out of the car, then running more than 100 units from where the player got out.
         Click("EnterOrExitVehicleButton");
         Host.Frames(2);
-        Assert.Equal("runFromTheCar", State(steal));
+        Assert.Equal("RUN FROM THE VEHICLE!", Special());
         Vector3 exit = HumanType.Singleton.transform.position;
         CrossPlatformInputManager.SetAxis("Joystick_Vertical", 1f);
-        for (int i = 0; i < 2000 && State(steal) == "runFromTheCar"; i++) Host.Frames(1);
+        for (int i = 0; i < 2000 && car.activeSelf; i++) Host.Frames(1);
         CrossPlatformInputManager.SetAxis("Joystick_Vertical", 0f);
         float ran = Vector3.Distance(HumanType.Singleton.transform.position, exit);
         Assert.True(ran > 100 && ran < 101, "ran " + ran);
