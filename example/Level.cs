@@ -23,64 +23,50 @@ namespace Example
             GameObject weapons = Host.Prefab(WeaponContainer);
             GameObject bullet = Host.Prefab(() => Projectile("Bullet"));
             GameObject rocket = Host.Prefab(() => Projectile("Rocket"));
-            GameObject flash = Host.Prefab(() => Obj("WeaponFlash", null, typeof(Light)));
-            GameObject explosion = Host.Prefab(() => Obj("Explosion", null, typeof(Light)));
+            GameObject flash = Host.Prefab(() => Scenes.Node("WeaponFlash", null, typeof(Light)));
+            GameObject explosion = Host.Prefab(() => Scenes.Node("Explosion", null, typeof(Light)));
             GameObject wave = Host.Prefab(ExpansiveWave);
             GameObject money = Host.Prefab(() => MoneyPickup("MoneyGetter", Vector3.zero));
-            GameObject blood = Host.Prefab(() => Obj("Blood", null, typeof(Renderer), typeof(SimulatedBlood)));
+            GameObject blood = Host.Prefab(() => Scenes.Node("Blood", null, typeof(Renderer), typeof(SimulatedBlood)));
             GameObject human = Host.Prefab(() => Human("Human", SystemEnums.cHumanType.AI));
             GameObject policeman = Host.Prefab(Policeman);
 
             // Handlers, before the HUD: GuiHandler asks ActorHandler at its Start whether there is police.
             // A CursorHandler of its own, or TotalHandler would add one to itself and so outlive the level.
-            Obj("TotalHandler", null, typeof(TotalHandler));
-            Obj("Cursor", null, typeof(CursorHandler));
-            var actors = Obj("ActorHandler", null, typeof(ActorHandler)).GetComponent<ActorHandler>();
+            Scenes.Node("TotalHandler", null, typeof(TotalHandler));
+            Scenes.Node("Cursor", null, typeof(CursorHandler));
+            var actors = Scenes.Node("ActorHandler", null, typeof(ActorHandler)).GetComponent<ActorHandler>();
             actors.ItemGetterPrefab = money.GetComponent<ItemGetter>();
             actors.simulatedBloodPrefab = blood.GetComponent<SimulatedBlood>();
             actors.HumanTypePrefabList.Add(human.GetComponent<HumanType>());
             actors.PolicemanPrefabList.Add(policeman.GetComponent<HumanType>());
-            Obj("VehicleHandler", null, typeof(VehicleHandler));
-            Obj("VRInputHandler", null, typeof(VRInputHandler));
-            var weaponHandler = Obj("WeaponHandler", null, typeof(WeaponHandler)).GetComponent<WeaponHandler>();
+            Scenes.Node("VehicleHandler", null, typeof(VehicleHandler));
+            Scenes.Node("VRInputHandler", null, typeof(VRInputHandler));
+            var weaponHandler = Scenes.Node("WeaponHandler", null, typeof(WeaponHandler)).GetComponent<WeaponHandler>();
             weaponHandler.weaponContainerPrefab = weapons;
             weaponHandler.bulletPrefab = bullet;
             weaponHandler.rocketPrefab = rocket;
             weaponHandler.weaponFlashPrefab = flash;
             weaponHandler.ExplosionPrefab = explosion;
             weaponHandler.ExpansiveWavePrefab = wave;
-            var sounds = Obj("SoundHandler", null, typeof(SoundHandler)).GetComponent<SoundHandler>();
+            var sounds = Scenes.Node("SoundHandler", null, typeof(SoundHandler)).GetComponent<SoundHandler>();
             foreach (string name in new[] { "MoneyIncreaseSound", "ExplosionSound", "StrikeSound", "PoliceSiren" })
-                Sound(Obj(name, sounds.transform), name).loop = name == "PoliceSiren";
+                Sound(Scenes.Node(name, sounds.transform), name).loop = name == "PoliceSiren";
             sounds.maleScreamAudioList.Add(Clip("MaleScream"));
             sounds.femaleScreamAudioList.Add(Clip("FemaleScream"));
-            var textures = Obj("TextureHandler", null, typeof(TextureHandler)).GetComponent<TextureHandler>();
+            var textures = Scenes.Node("TextureHandler", null, typeof(TextureHandler)).GetComponent<TextureHandler>();
             textures.strikeButtonTexture = new Sprite { name = "StrikeButton" };
             textures.shootWeaponButtonTexture = new Sprite { name = "ShootButton" };
             textures.invissibleTexture = new Sprite { name = "Invisible" };
 
             // The world.
             Hud();
-            GameObject camera = Obj(CameraName, null, new Vector3(0, 2, -5), typeof(Camera), typeof(BlurOptimized), typeof(CameraHandler), typeof(VRDisabler));
+            GameObject camera = Scenes.Node(CameraName, null, new Vector3(0, 2, -5), typeof(Camera), typeof(BlurOptimized), typeof(CameraHandler), typeof(VRDisabler));
             camera.tag = "MainCamera";
-            Obj(StartName, null, StartPosition, typeof(Renderer), typeof(StartingPoint));
+            Scenes.Node(StartName, null, StartPosition, typeof(Renderer), typeof(StartingPoint));
             Human(PlayerName, SystemEnums.cHumanType.manual);
             MoneyPickup(PickupName, PickupPosition);
             Car(CarPosition);
-        }
-
-        static GameObject Obj(string name, Transform parent, params Type[] types)
-        {
-            var g = new GameObject(name, types);
-            if (parent) g.transform.SetParent(parent, false);
-            return g;
-        }
-
-        static GameObject Obj(string name, Transform parent, Vector3 at, params Type[] types)
-        {
-            GameObject g = Obj(name, parent, types);
-            g.transform.localPosition = at;
-            return g;
         }
 
         static AudioClip Clip(string name) { return AudioClip.Create(name, 4410, 1, 44100, false); }
@@ -113,17 +99,17 @@ namespace Example
         // their strikers), the Weapons holder, the camera focus points, and its body, agent and voice.
         static GameObject Human(string name, SystemEnums.cHumanType type)
         {
-            GameObject g = Obj(name, null, typeof(Rigidbody), typeof(NavMeshAgent), typeof(ViewController));
+            GameObject g = Scenes.Node(name, null, typeof(Rigidbody), typeof(NavMeshAgent), typeof(ViewController));
             Box(g, new Vector3(0, 0.9f, 0), new Vector3(0.6f, 1.8f, 0.6f));
             Sound(g, "Steps");
-            Transform model = Obj("Model", g.transform, typeof(Animator)).transform;
-            Obj("f01", model, typeof(Renderer));
-            Transform spine = Obj("mixamorig:Spine1", Obj("mixamorig:Hips", model, new Vector3(0, 1, 0)).transform, new Vector3(0, 0.3f, 0)).transform;
-            Obj("mixamorig:LeftHand", spine, new Vector3(-0.3f, 0.2f, 0.2f));
-            Obj("Weapons", Obj("mixamorig:RightHand", spine, new Vector3(0.3f, 0.2f, 0.2f)).transform);
-            Obj("mainFocus", g.transform, new Vector3(0, 1.5f, 0));
-            Obj("mainFocusNormal", g.transform, new Vector3(0, 1.5f, 0));
-            Obj("mainFocusShooting", g.transform, new Vector3(0.4f, 1.5f, 0));
+            Transform model = Scenes.Node("Model", g.transform, typeof(Animator)).transform;
+            Scenes.Node("f01", model, typeof(Renderer));
+            Transform spine = Scenes.Node("mixamorig:Spine1", Scenes.Node("mixamorig:Hips", model, new Vector3(0, 1, 0)).transform, new Vector3(0, 0.3f, 0)).transform;
+            Scenes.Node("mixamorig:LeftHand", spine, new Vector3(-0.3f, 0.2f, 0.2f));
+            Scenes.Node("Weapons", Scenes.Node("mixamorig:RightHand", spine, new Vector3(0.3f, 0.2f, 0.2f)).transform);
+            Scenes.Node("mainFocus", g.transform, new Vector3(0, 1.5f, 0));
+            Scenes.Node("mainFocusNormal", g.transform, new Vector3(0, 1.5f, 0));
+            Scenes.Node("mainFocusShooting", g.transform, new Vector3(0.4f, 1.5f, 0));
             var human = g.AddComponent<HumanType>();
             human.humanType = type;
             human.visualType = SystemEnums.cGender.male;
@@ -143,7 +129,7 @@ namespace Example
         // The weapons, as children of one container; the shop and the selector know them by index.
         static GameObject WeaponContainer()
         {
-            GameObject g = Obj("Weapons", null);
+            GameObject g = Scenes.Node("Weapons", null);
             Weapon(g, "Pistol", SystemEnums.cWeaponStyle.pistol, 0.4f, 1, 0);
             Weapon(g, "Rifle", SystemEnums.cWeaponStyle.rifle, 0.1f, 1, 1000);
             Weapon(g, "Shotgun", SystemEnums.cWeaponStyle.rifle, 0.8f, 5, 2000);
@@ -154,9 +140,9 @@ namespace Example
 
         static void Weapon(GameObject container, string name, SystemEnums.cWeaponStyle style, float timeBetweenShoots, int projectiles, int price)
         {
-            GameObject g = Obj(name, container.transform, typeof(Renderer));
+            GameObject g = Scenes.Node(name, container.transform, typeof(Renderer));
             Sound(g, name + "Shot");
-            Obj("ShootOrigin", g.transform, new Vector3(0, 0, 0.5f)).transform.localRotation = Quaternion.Euler(90, 0, 0);
+            Scenes.Node("ShootOrigin", g.transform, new Vector3(0, 0, 0.5f)).transform.localRotation = Quaternion.Euler(90, 0, 0);
             var weapon = g.AddComponent<WeaponType>();
             weapon.weaponStyle = style;
             weapon.timeBetweenShoots = timeBetweenShoots;
@@ -168,14 +154,14 @@ namespace Example
 
         static GameObject Projectile(string name)
         {
-            GameObject g = Obj(name, null, typeof(Renderer), typeof(Rigidbody), typeof(DirectionalObject), typeof(ActorStrikerType), typeof(NormalProjectile));
+            GameObject g = Scenes.Node(name, null, typeof(Renderer), typeof(Rigidbody), typeof(DirectionalObject), typeof(ActorStrikerType), typeof(NormalProjectile));
             Sphere(g, 0.5f);
             return g;
         }
 
         static GameObject ExpansiveWave()
         {
-            GameObject g = Obj("ExpansiveWave", null);
+            GameObject g = Scenes.Node("ExpansiveWave", null);
             Sphere(g, 4f);
             var striker = g.AddComponent<ActorStrikerType>();
             striker.speed = 20;
@@ -186,8 +172,8 @@ namespace Example
 
         static GameObject MoneyPickup(string name, Vector3 at)
         {
-            GameObject g = Obj(name, null, at, typeof(Renderer), typeof(ItemGetter));
-            Sphere(Obj("ItemGetterDetector", g.transform, typeof(ItemGetterDetector)), 1f);
+            GameObject g = Scenes.Node(name, null, at, typeof(Renderer), typeof(ItemGetter));
+            Sphere(Scenes.Node("ItemGetterDetector", g.transform, typeof(ItemGetterDetector)), 1f);
             return g;
         }
 
@@ -196,16 +182,16 @@ namespace Example
         // striker that hits what it drives over, a trigger that finds the player beside it, and the steering wheel.
         public static GameObject Car(Vector3 at)
         {
-            GameObject g = Obj(CarName, null, at, typeof(Rigidbody), typeof(VehicleParent), typeof(VehicleAssist), typeof(VehicleInputCatcher), typeof(FlipControl), typeof(MobileInputGet));
+            GameObject g = Scenes.Node(CarName, null, at, typeof(Rigidbody), typeof(VehicleParent), typeof(VehicleAssist), typeof(VehicleInputCatcher), typeof(FlipControl), typeof(MobileInputGet));
             Box(g, new Vector3(0, 1, 0), new Vector3(5, 3, 7), true);
-            Transform important = Obj("Important", g.transform).transform;
-            Obj("suspensionFR", important, new Vector3(0.8f, 0.4f, 1.3f), typeof(Suspension));
-            Obj("suspensionFL", important, new Vector3(-0.8f, 0.4f, 1.3f), typeof(Suspension));
-            Box(Obj("MainBody", g.transform), new Vector3(0, 0.75f, 0), new Vector3(2, 1.5f, 4.4f));
-            Box(Obj("FakeBody", g.transform, typeof(Renderer)), new Vector3(0, 0.75f, 0), new Vector3(2, 1.5f, 4.4f));
-            Box(Obj("ActorStrikerType", g.transform, typeof(ActorStrikerType)), new Vector3(0, 0.75f, 0), new Vector3(2.2f, 1.5f, 4.6f), true);
-            Obj("mainFocus", g.transform, new Vector3(0, 1, 0));
-            Obj("SteeringWheel", g.transform, new Vector3(-0.4f, 1.1f, 0.5f), typeof(SteeringWheelWithArms));
+            Transform important = Scenes.Node("Important", g.transform).transform;
+            Scenes.Node("suspensionFR", important, new Vector3(0.8f, 0.4f, 1.3f), typeof(Suspension));
+            Scenes.Node("suspensionFL", important, new Vector3(-0.8f, 0.4f, 1.3f), typeof(Suspension));
+            Box(Scenes.Node("MainBody", g.transform), new Vector3(0, 0.75f, 0), new Vector3(2, 1.5f, 4.4f));
+            Box(Scenes.Node("FakeBody", g.transform, typeof(Renderer)), new Vector3(0, 0.75f, 0), new Vector3(2, 1.5f, 4.4f));
+            Box(Scenes.Node("ActorStrikerType", g.transform, typeof(ActorStrikerType)), new Vector3(0, 0.75f, 0), new Vector3(2.2f, 1.5f, 4.6f), true);
+            Scenes.Node("mainFocus", g.transform, new Vector3(0, 1, 0));
+            Scenes.Node("SteeringWheel", g.transform, new Vector3(-0.4f, 1.1f, 0.5f), typeof(SteeringWheelWithArms));
             g.AddComponent<CarType>().controllableType = SystemEnums.cControllableType.landDrivable;
             return g;
         }
@@ -213,17 +199,9 @@ namespace Example
         //------------------------------------------------------------------------------------------
         // The HUD canvas: GuiHandler's layers, buttons, scores and backgrounds, the information texts, the
         // item shop and the weapon selector.
-        static GameObject Ui(string name, Transform parent, params Type[] types)
-        {
-            var all = new Type[types.Length + 1];
-            all[0] = typeof(RectTransform);
-            types.CopyTo(all, 1);
-            return Obj(name, parent, all);
-        }
-
         static void Uis(Transform parent, Type[] types, params string[] names)
         {
-            foreach (string name in names) Ui(name, parent, types);
+            foreach (string name in names) Scenes.UI(name, parent, types);
         }
 
         static readonly Type[] Images = { typeof(Image) }, Texts = { typeof(Text) };
@@ -231,44 +209,44 @@ namespace Example
 
         static void Hud()
         {
-            Transform hud = Ui(HudName, null, typeof(Canvas)).transform;
-            Transform gui = Ui("GuiHandler", hud, typeof(GuiHandler)).transform;
-            Transform down = Ui("DownLayer", gui).transform, up = Ui("UpLayer", gui).transform;
-            Transform buttons = Ui("InputButtons", down).transform;
-            var joystick = (RectTransform)Ui("Joystick", buttons, typeof(Image), typeof(NewJoystick)).transform;
+            Transform hud = Scenes.UI(HudName, null, typeof(Canvas)).transform;
+            Transform gui = Scenes.UI("GuiHandler", hud, typeof(GuiHandler)).transform;
+            Transform down = Scenes.UI("DownLayer", gui).transform, up = Scenes.UI("UpLayer", gui).transform;
+            Transform buttons = Scenes.UI("InputButtons", down).transform;
+            var joystick = (RectTransform)Scenes.UI("Joystick", buttons, typeof(Image), typeof(NewJoystick)).transform;
             joystick.localPosition = new Vector3(150, 150, 0);
             joystick.sizeDelta = new Vector2(200, 200);
-            Uis(Ui("ActorControlButtons", buttons).transform, Images, "ShootOrStrikeButton", "ActionButton", "RunButton");
-            Uis(Ui("CarVehicleButtons", buttons).transform, Images, "AccelerationButton", "BrakeButton", "LeftButton", "RightButton");
+            Uis(Scenes.UI("ActorControlButtons", buttons).transform, Images, "ShootOrStrikeButton", "ActionButton", "RunButton");
+            Uis(Scenes.UI("CarVehicleButtons", buttons).transform, Images, "AccelerationButton", "BrakeButton", "LeftButton", "RightButton");
             Uis(buttons, Images, "EnterOrExitVehicleButton", "EnterItemShopButton", "EnterWeaponSelector");
             Uis(up, Images, "Crosshair");
             Uis(up, Texts, "MoneyScore");
-            Uis(Ui("LifeBar", up, typeof(LifeBarHandle)).transform, Images, "LifeBarFull");
-            Uis(Ui("PoliceStars", up).transform, new[] { typeof(RawImage) }, "Stars_0", "Stars_1", "Stars_2", "Stars_3", "Stars_4");
+            Uis(Scenes.UI("LifeBar", up, typeof(LifeBarHandle)).transform, Images, "LifeBarFull");
+            Uis(Scenes.UI("PoliceStars", up).transform, new[] { typeof(RawImage) }, "Stars_0", "Stars_1", "Stars_2", "Stars_3", "Stars_4");
             Uis(gui, FadingImages, "HitReceiveBackGround", "DeadBackGround");
             // VR: the menu (VRGui) with its hold-to-press button, the loading bar, the crosshair, the cursor
             // that the gravity moves (its left-eye part is what presses), and a VR-only eye frame copied for the right eye.
-            Transform vr = Ui("VRGui", gui).transform;
-            var resume = (RectTransform)Ui("ContinueButtonFromVR", vr, typeof(Image), typeof(VRButton)).transform;
+            Transform vr = Scenes.UI("VRGui", gui).transform;
+            var resume = (RectTransform)Scenes.UI("ContinueButtonFromVR", vr, typeof(Image), typeof(VRButton)).transform;
             resume.localPosition = new Vector3(966, 1000, 0); // above the cursor's rest point (966, 600)
-            Uis(Ui("VR_Loading", gui).transform, Texts, "VR_LoadingBarPercentajeLeft", "VR_LoadingBarPercentajeRight", "VR_LoadingBarTextLeft", "VR_LoadingBarTextRight");
+            Uis(Scenes.UI("VR_Loading", gui).transform, Texts, "VR_LoadingBarPercentajeLeft", "VR_LoadingBarPercentajeRight", "VR_LoadingBarTextLeft", "VR_LoadingBarTextRight");
             Uis(gui, Images, "VR_Crosshair");
-            Uis(Ui("VR_Cursor", gui, typeof(Image)).transform, Images, "VR_Cursor_Left");
-            Ui("VREyeFrame", hud, typeof(Image), typeof(VRDisabler), typeof(VRGUICloner));
+            Uis(Scenes.UI("VR_Cursor", gui, typeof(Image)).transform, Images, "VR_Cursor_Left");
+            Scenes.UI("VREyeFrame", hud, typeof(Image), typeof(VRDisabler), typeof(VRGUICloner));
 
-            Transform info = Ui("NormalInformation", hud, typeof(NormalInformationHandler)).transform;
+            Transform info = Scenes.UI("NormalInformation", hud, typeof(NormalInformationHandler)).transform;
             Uis(info, FadingImages, "BasicInformationBackGround", "SpecialInformationBackGround", "StartMissionButton");
             Uis(info, FadingTexts, "BasicInformationText", "SpecialInformationText");
 
-            Transform items = Ui("ItemsToBuy", Ui("ItemShop", hud, typeof(ItemShopHandler)).transform).transform;
-            for (int i = 1; i <= 5; i++) Uis(Ui("WeaponButton_" + i, items, typeof(Image)).transform, Images, "Locked");
+            Transform items = Scenes.UI("ItemsToBuy", Scenes.UI("ItemShop", hud, typeof(ItemShopHandler)).transform).transform;
+            for (int i = 1; i <= 5; i++) Uis(Scenes.UI("WeaponButton_" + i, items, typeof(Image)).transform, Images, "Locked");
             Uis(items, FadingImages, "SelectedObject");
             Uis(items, Images, "UnlockButton", "GetAmmoButton", "GetMedkitButton", "WatchVideoButton", "ContinueButtonFromWE_ARE_ON_SHOPPING");
             Uis(items, Texts, "SeletecWeaponNameText", "SeletecWeaponDescriptionText", "SeletecWeaponPrice", "SpecificStoreInformation");
 
-            Transform selectable = Ui("SelectableWeapons", Ui("WeaponSelector", hud, typeof(WeaponSelectorHandler)).transform).transform;
+            Transform selectable = Scenes.UI("SelectableWeapons", Scenes.UI("WeaponSelector", hud, typeof(WeaponSelectorHandler)).transform).transform;
             Uis(selectable, Images, "HandsSelectionButton", "Weapon_selector", "ContinueButtonFromWeaponSelector", "GoToMainMenuButtonFromWeaponSelector");
-            Uis(Ui("Weapons", selectable).transform, Images, "WeaponSelectionButton_1", "WeaponSelectionButton_2", "WeaponSelectionButton_3", "WeaponSelectionButton_4", "WeaponSelectionButton_5");
+            Uis(Scenes.UI("Weapons", selectable).transform, Images, "WeaponSelectionButton_1", "WeaponSelectionButton_2", "WeaponSelectionButton_3", "WeaponSelectionButton_4", "WeaponSelectionButton_5");
             // The selector's buttons in a row, hands first, so that its mark shows which one is chosen.
             selectable.Find("HandsSelectionButton").localPosition = new Vector3(-300, 0, 0);
             for (int i = 0; i < 5; i++) selectable.Find("Weapons").GetChild(i).localPosition = new Vector3(-200 + 100 * i, 0, 0);

@@ -1,5 +1,6 @@
 // The scenes that Unity would load from disk, built in code: the boot (0), the main menu (1) and one small level (2).
 using System;
+using System.Linq;
 using MelsaVex.VRSystem;
 using StandIn;
 using UnityEngine;
@@ -18,18 +19,22 @@ namespace Example
 
         public static GameObject Node(string name, Transform parent, params Type[] components)
         {
-            var g = new GameObject(name);
+            var g = new GameObject(name, components.Where(t => t == typeof(RectTransform)).ToArray());
             if (parent != null) g.transform.SetParent(parent, false);
-            foreach (Type t in components) g.AddComponent(t);
+            foreach (Type t in components) if (t != typeof(RectTransform)) g.AddComponent(t);
+            return g;
+        }
+
+        public static GameObject Node(string name, Transform parent, Vector3 at, params Type[] components)
+        {
+            GameObject g = Node(name, parent, components);
+            g.transform.localPosition = at;
             return g;
         }
 
         public static GameObject UI(string name, Transform parent, params Type[] components)
         {
-            var g = new GameObject(name, typeof(RectTransform));
-            if (parent != null) g.transform.SetParent(parent, false);
-            foreach (Type t in components) g.AddComponent(t);
-            return g;
+            return Node(name, parent, components.Prepend(typeof(RectTransform)).ToArray());
         }
 
         public static void Boot()

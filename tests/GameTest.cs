@@ -41,5 +41,6 @@ public abstract class GameTest : IDisposable
     protected static void Press(string button) { UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.SetButtonDown(button); }
     protected static void Release(string button) { UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.SetButtonUp(button); }
     protected static void Click(string button, int frames = 1) { Press(button); Host.Frames(frames); Release(button); }
+    protected static string[] Faults() { return Host.Log.Where(l => l.StartsWith("Exception:") || l.StartsWith("Error:")).ToArray(); }
     protected static GameObject Find(string name) { return Host.Objects.FirstOrDefault(g => g.name == name); }
 }

@@ -14,20 +14,10 @@ public class HorrorTests : GameTest
 {
     static readonly Vector3 Away = new Vector3(0, -50, 0);
 
-    static string[] Faults() { return Host.Log.Where(l => l.StartsWith("Exception:") || l.StartsWith("Error:")).ToArray(); }
-
     static void LoadLevel(Action extra)
     {
         Host.AddScene("Level", () => { Level.Build(); extra(); });
         Host.LoadScene(0);
-    }
-
-    static GameObject Obj(string name, Transform parent, Vector3 at, params Type[] types)
-    {
-        var g = new GameObject(name, types);
-        if (parent) g.transform.SetParent(parent, false);
-        g.transform.localPosition = at;
-        return g;
     }
 
     static void Box(GameObject g, Vector3 center, Vector3 size)
@@ -49,7 +39,7 @@ public class HorrorTests : GameTest
     // A trigger on a kinematic body that strikes what it touches.
     static T Striker<T>(string name, Transform parent, Vector3 at, float speed, float damage, params Type[] more) where T : ActorStrikerType
     {
-        GameObject g = Obj(name, parent, at, more.Prepend(typeof(Rigidbody)).ToArray());
+        GameObject g = Scenes.Node(name, parent, at, more.Prepend(typeof(Rigidbody)).ToArray());
         g.GetComponent<Rigidbody>().isKinematic = true;
         var sphere = g.AddComponent<SphereCollider>();
         (sphere.radius, sphere.isTrigger) = (0.3f, true);
@@ -68,18 +58,18 @@ public class HorrorTests : GameTest
     // A person as HumanType finds one: the Model with its Animator, the camera focus points, body, agent, view and voice.
     static GameObject Person(string name, Vector3 at, cBehaviourType behaviour)
     {
-        GameObject g = Obj(name, null, at, typeof(Rigidbody), typeof(NavMeshAgent), typeof(ViewController));
+        GameObject g = Scenes.Node(name, null, at, typeof(Rigidbody), typeof(NavMeshAgent), typeof(ViewController));
         Box(g, new Vector3(0, 0.9f, 0), new Vector3(0.6f, 1.8f, 0.6f));
         Sound(g, 0.2f);
-        Obj("Model", g.transform, Vector3.zero, typeof(Animator));
-        foreach (string focus in new[] { "mainFocus", "mainFocusNormal", "mainFocusShooting" }) Obj(focus, g.transform, new Vector3(0, 1.5f, 0));
+        Scenes.Node("Model", g.transform, Vector3.zero, typeof(Animator));
+        foreach (string focus in new[] { "mainFocus", "mainFocusNormal", "mainFocusShooting" }) Scenes.Node(focus, g.transform, new Vector3(0, 1.5f, 0));
         g.AddComponent<HumanType>().AI_BehaviourType = behaviour;
         return g;
     }
 
     static SlenderHandler Slenders(string name, bool prefab)
     {
-        GameObject g = Obj(name, null, new Vector3(10, 0, 17), typeof(SlenderHandler));
+        GameObject g = Scenes.Node(name, null, new Vector3(10, 0, 17), typeof(SlenderHandler));
         Sound(g, 0.5f);
         var handler = g.GetComponent<SlenderHandler>();
         if (prefab) handler.slenderPrefab = Host.Prefab(() => Person("Slender", Vector3.zero, cBehaviourType.peaceful));
@@ -106,7 +96,7 @@ public class HorrorTests : GameTest
         LoadLevel(() =>
         {
             voice = Slenders("SlenderHandler", true).GetComponent<AudioSource>();
-            for (int i = 1; i <= 2; i++) Obj("SlenderPoint_" + i, null, new Vector3(5 * i, 0, 30), typeof(Renderer));
+            for (int i = 1; i <= 2; i++) Scenes.Node("SlenderPoint_" + i, null, new Vector3(5 * i, 0, 30), typeof(Renderer));
         });
         Host.Frame();
         Assert.False(Find("SlenderPoint_1").GetComponent<Renderer>().enabled | Find("SlenderPoint_2").GetComponent<Renderer>().enabled);
@@ -141,7 +131,7 @@ public class HorrorTests : GameTest
         Assert.False(Find("Woods").activeSelf);
         Assert.Contains("Warning: There is no slender points defined", Host.Log);
 
-        Host.Build(() => { Obj("SlenderPoint_1", null, Vector3.zero, typeof(Renderer)); Slenders("Field", false); });
+        Host.Build(() => { Scenes.Node("SlenderPoint_1", null, Vector3.zero, typeof(Renderer)); Slenders("Field", false); });
         Host.Frames(100);
         Assert.False(Find("Field").activeSelf);
         Assert.Contains("Warning: There is no slender prefab defined", Host.Log);
@@ -152,7 +142,7 @@ public class HorrorTests : GameTest
 
     static GameObject Attacker<T>(string name, Vector3 at, bool striker) where T : Component
     {
-        GameObject g = Obj(name, null, at, typeof(Animator));
+        GameObject g = Scenes.Node(name, null, at, typeof(Animator));
         g.transform.rotation = Quaternion.Euler(0, 180, 0);
         if (striker) Striker<ActorStrikerType>("HumanStriker", g.transform, new Vector3(0, 1, 0.6f), 10, 1);
         g.AddComponent<T>();
@@ -212,7 +202,7 @@ public class HorrorTests : GameTest
             saw.affectsToMainActor = false;
             saw.doOnTriggerStay = true;
             Sound(saw.gameObject, 1f).loop = true;
-            Obj("SpecialBlood", saw.transform, Vector3.zero, typeof(EllipsoidParticleEmitter));
+            Scenes.Node("SpecialBlood", saw.transform, Vector3.zero, typeof(EllipsoidParticleEmitter));
         });
         Camera camera = Find(Level.CameraName).GetComponent<Camera>();
         var zombie = Find("Zombie").GetComponent<HumanType>();
@@ -256,7 +246,7 @@ public class HorrorTests : GameTest
         LoadLevel(() =>
         {
             Person("Zombie", new Vector3(30, 0, 30), cBehaviourType.zombie).AddComponent<ZombieSoundHandler>();
-            Obj("Horse", null, new Vector3(20, 0, 20), typeof(Animator), typeof(HorseType));
+            Scenes.Node("Horse", null, new Vector3(20, 0, 20), typeof(Animator), typeof(HorseType));
             axe = Striker<ActorStrikerType>("Axe", null, Away, 10, 500);
         });
         var zombie = Find("Zombie").GetComponent<HumanType>();
@@ -282,11 +272,11 @@ public class HorrorTests : GameTest
 
     static GeneralAnimalType BuildWild()
     {
-        Obj("Terrain", null, Vector3.zero, typeof(Terrain), typeof(TerrainSingletoner));
+        Scenes.Node("Terrain", null, Vector3.zero, typeof(Terrain), typeof(TerrainSingletoner));
         Striker<ActorStrikerType>("Spear", null, Away, 8, 30);
         Striker<ActorStrikerType>("Stick", null, Away, 5.9f, 100);
 
-        GameObject g = Obj("Deer", null, new Vector3(40, 0, 40), typeof(NavMeshAgent), typeof(Animation));
+        GameObject g = Scenes.Node("Deer", null, new Vector3(40, 0, 40), typeof(NavMeshAgent), typeof(Animation));
         Box(g, new Vector3(0, 0.7f, 0), new Vector3(0.6f, 1.4f, 1.4f));
         var clips = new[] { "Idle", "Walk", "Run", "GetHit", "Dead" }.Select(n => new AnimationClip { name = n }).ToArray();
         foreach (var clip in clips) g.GetComponent<Animation>().AddClip(clip, clip.name);

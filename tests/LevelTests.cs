@@ -8,8 +8,6 @@ using Xunit;
 
 public class LevelTests : GameTest
 {
-    static string[] Faults() { return Host.Log.Where(l => l.StartsWith("Exception:") || l.StartsWith("Error:")).ToArray(); }
-
     [Fact]
     public void PlayerStartsAtTheStartingPointAndTheHudShowsTheMoney()
     {

@@ -110,6 +110,6 @@ public class MinimapTests : GameTest
         Host.Frames(1);
         Assert.False(group.Find("Marker_Policeman").gameObject.activeSelf);
         Assert.False(group.Find("Marker_Mission").gameObject.activeSelf);
-        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+        Assert.Empty(Faults());
     }
 }

@@ -23,7 +23,6 @@ public class OnFootTests : GameTest
     static void Near(Vector3 expected, Vector3 actual, float within = 0.05f) { Assert.True((expected - actual).magnitude < within, expected + " != " + actual); }
     static void Axis(string name, float value) { CrossPlatformInputManager.SetAxis(name, value); }
     static Touch At(int id, float x, float y, TouchPhase phase, float dx = 0) { return new Touch { fingerId = id, position = new Vector2(x, y), deltaPosition = new Vector2(dx, 0), phase = phase }; }
-    static void NoFaults() { Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:") || l.StartsWith("Error:")); }
     static void Strike(Func<bool> until) { Press("ShootOrStrikeButton"); Until(until, 20); Release("ShootOrStrikeButton"); }
 
     static int Until(Func<bool> done, int max)
@@ -93,7 +92,7 @@ public class OnFootTests : GameTest
         Axis("MovementTouchpad_Y", 1);
         Host.Frames(50);
         Assert.InRange(Mathf.DeltaAngle(0, spine.localEulerAngles.x), -60f, -40f);
-        NoFaults();
+        Assert.Empty(Faults());
     }
 
     [Fact]
@@ -121,7 +120,7 @@ public class OnFootTests : GameTest
         Release("Actor2DRightRunButton");
         Host.Frames(100);
         Assert.True(CameraHandler.Singleton.PositionOffsetExtraFor2D.magnitude < 0.2f * eased.magnitude);
-        NoFaults();
+        Assert.Empty(Faults());
     }
 
     [Fact]
@@ -173,7 +172,7 @@ public class OnFootTests : GameTest
             Assert.NotSame(before, Find(Level.PlayerName));
         }
         Assert.Equal(1, MissionDiskSaver.Singleton.listOfMissionsToBeDone[0]);
-        NoFaults();
+        Assert.Empty(Faults());
     }
 
     [Fact]
@@ -209,7 +208,7 @@ public class OnFootTests : GameTest
         Assert.True(special.text == "LEAVE THE VEHICLE!" && special.gameObject.activeSelf);
         Host.Frames(20);
         Assert.False(special.gameObject.activeSelf);
-        NoFaults();
+        Assert.Empty(Faults());
     }
 
     [Fact]
@@ -250,7 +249,7 @@ public class OnFootTests : GameTest
         Assert.Equal(GeneralDefines.HIDDEN_POSITION, Find("InputButtons").transform.localPosition);
         Assert.Equal(B.peaceful, zombie.AI_BehaviourType);
         Assert.InRange(Until(() => Find(Level.PlayerName) != hero.gameObject, 250), 195, 205);
-        NoFaults();
+        Assert.Empty(Faults());
     }
 
     [Fact]
@@ -274,7 +273,7 @@ public class OnFootTests : GameTest
         Until(() => !placed.gameObject.activeSelf, 300);
         Assert.Null(placed.LinkedActorTypeGeneratorPoint);
         Assert.True((Assert.Single(folk, h => h.gameObject.activeSelf).transform.position - ahead).magnitude < 30);
-        NoFaults();
+        Assert.Empty(Faults());
     }
 
     [Fact]
@@ -295,7 +294,7 @@ public class OnFootTests : GameTest
         Host.Frames(2);
         Assert.True(On("Stars_1") && !On("Stars_0") && !On("Stars_2") && siren.isPlaying && police.All(p => p.GetComponent<MapMarker>().isActive));
         Assert.Equal(B.killer, police.Single(p => p != victim).AI_BehaviourType);
-        NoFaults();
+        Assert.Empty(Faults());
     }
 
     [Fact]
@@ -326,7 +325,7 @@ public class OnFootTests : GameTest
         Host.Frames(2);
         Assert.True(folk.Min(h => h.Health) < least);
         Assert.All(folk, h => Assert.Equal(turned[h], h.AI_BehaviourType));
-        NoFaults();
+        Assert.Empty(Faults());
     }
 
     [Fact]
@@ -354,6 +353,6 @@ public class OnFootTests : GameTest
         Assert.Equal(2, Stars(folk, 1));
         Assert.Equal(2, Stars(folk, 14));
         Assert.Equal(3, Stars(folk, 1));
-        NoFaults();
+        Assert.Empty(Faults());
     }
 }

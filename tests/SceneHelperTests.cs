@@ -1,3 +1,4 @@
+using Example;
 using System;
 using System.Linq;
 using MelsaVex.VRSystem;
@@ -9,20 +10,11 @@ using Xunit;
 
 public class SceneHelperTests : GameTest
 {
-    static GameObject Node(string name, Transform parent, params Type[] components)
-    {
-        var g = new GameObject(name, components);
-        if (parent != null) g.transform.SetParent(parent, false);
-        return g;
-    }
-
     static GameObject At(GameObject g, float x, float y, float z) { g.transform.position = new Vector3(x, y, z); return g; }
 
     static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected + " but was " + actual); }
 
     static (float, float) Detail() { var t = Find("Terrain").GetComponent<Terrain>(); return (t.heightmapPixelError, t.basemapDistance); }
-
-    static void NoErrors() { Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception") || l.StartsWith("Error")); }
 
     [Fact]
     public void SceneryShakesPulsesBobsFliesFacesFollowsAndTurns()
@@ -31,26 +23,26 @@ public class SceneHelperTests : GameTest
         GameObject target = null, follower = null, spinner = null, frozen = null, rotator = null, flyer = null;
         Host.Build(() =>
         {
-            At(Node("Main Camera", null, typeof(Camera)), 0, 0, -10);
-            shaker = At(Node("Hit", null), 5, 0, 0).AddComponent<TransformShaker>();
+            At(Scenes.Node("Main Camera", null, typeof(Camera)), 0, 0, -10);
+            shaker = At(Scenes.Node("Hit", null), 5, 0, 0).AddComponent<TransformShaker>();
             shaker.loop = false;
             shaker.shakeSpeed = Mathf.Sqrt(2f) / 0.02f;
-            looping = At(Node("Engine", null), 0, 5, 0).AddComponent<TransformShaker>();
-            Node("Coin", null, typeof(TransformSizer)).transform.localScale = 2 * Vector3.one;
-            At(Node("Buoy", null, typeof(WaterOscilationSimulator)), 0, -1, 0);
-            target = At(Node("Target", null), 2, 2, 10);
-            flyer = Node("Flyby", null);
+            looping = At(Scenes.Node("Engine", null), 0, 5, 0).AddComponent<TransformShaker>();
+            Scenes.Node("Coin", null, typeof(TransformSizer)).transform.localScale = 2 * Vector3.one;
+            At(Scenes.Node("Buoy", null, typeof(WaterOscilationSimulator)), 0, -1, 0);
+            target = At(Scenes.Node("Target", null), 2, 2, 10);
+            flyer = Scenes.Node("Flyby", null);
             var fly = flyer.AddComponent<AnimatedCamera>();
             fly.mainTarget = target.transform;
             fly.speed = 10f;
             foreach (var p in new[] { new Vector3(0, 0, 0), new Vector3(2, 0, 0), new Vector3(2, 2, 0) })
-                fly.waypointList.Add(At(Node("Waypoint", null), p.x, p.y, p.z).transform);
-            At(Node("Sign", null, typeof(CameraFacer)), 0, 0, 5);
-            follower = Node("Shadow", null, typeof(ObjectFollower));
+                fly.waypointList.Add(At(Scenes.Node("Waypoint", null), p.x, p.y, p.z).transform);
+            At(Scenes.Node("Sign", null, typeof(CameraFacer)), 0, 0, 5);
+            follower = Scenes.Node("Shadow", null, typeof(ObjectFollower));
             follower.GetComponent<ObjectFollower>().target = target.transform;
-            spinner = Node("Loading", null, typeof(RectTransform), typeof(GuiImageRotator));
-            frozen = Node("Label", spinner.transform, typeof(TransformOrientationFreezer));
-            rotator = Node("Crate", null);
+            spinner = Scenes.Node("Loading", null, typeof(RectTransform), typeof(GuiImageRotator));
+            frozen = Scenes.Node("Label", spinner.transform, typeof(TransformOrientationFreezer));
+            rotator = Scenes.Node("Crate", null);
             rotator.transform.localRotation = Quaternion.Euler(0, 30, 0);
             rotator.AddComponent<RandomTransformRotator>();
         });
@@ -86,59 +78,59 @@ public class SceneHelperTests : GameTest
         rotator.SetActive(false);
         rotator.SetActive(true);
         Assert.Equal(30f, rotator.transform.localEulerAngles.y, 2);
-        NoErrors();
+        Assert.Empty(Faults());
     }
 
     // The least a level holds for TotalHandler to take the player as its main actor.
     static void Player()
     {
-        Node("Main Camera", null, typeof(Camera));
-        Node("TotalHandler", null, typeof(TotalHandler), typeof(VehicleHandler));
-        var p = At(Node("Player", null, typeof(Rigidbody), typeof(BoxCollider), typeof(NavMeshAgent), typeof(ViewController), typeof(HumanType)), 0, 0, 0);
+        Scenes.Node("Main Camera", null, typeof(Camera));
+        Scenes.Node("TotalHandler", null, typeof(TotalHandler), typeof(VehicleHandler));
+        var p = At(Scenes.Node("Player", null, typeof(Rigidbody), typeof(BoxCollider), typeof(NavMeshAgent), typeof(ViewController), typeof(HumanType)), 0, 0, 0);
         p.GetComponent<HumanType>().humanType = SystemEnums.cHumanType.manual;
-        foreach (string n in new[] { "Model", "mainFocus", "mainFocusNormal", "mainFocusShooting" }) Node(n, p.transform);
+        foreach (string n in new[] { "Model", "mainFocus", "mainFocusNormal", "mainFocusShooting" }) Scenes.Node(n, p.transform);
         p.transform.Find("Model").gameObject.AddComponent<Animator>();
     }
 
     static void Level()
     {
         Player();
-        Node("DebugOnly", null, typeof(DisableOnGameplay));
-        Node("PcOnly", null, typeof(DisableOnMobile));
-        Node("Marker", null, typeof(Renderer), typeof(DisableRendererOnGameplay));
-        Node("Sun", null, typeof(Light), typeof(DisableShadowsOnMobile));
-        var props = Node("Props", null, typeof(DisableAllChilds));
-        Node("Chair", Node("Table", props.transform).transform);
-        var wreck = Node("Wreck", null, typeof(Rigidbody), typeof(BoxCollider), typeof(DisableAllRigidbodiesInside));
-        Node("Door", wreck.transform, typeof(Rigidbody), typeof(BoxCollider));
-        Node("Leaves", Node("Trees", null, typeof(Renderer), typeof(DisableCastShadowsForAllInside)).transform, typeof(Renderer));
-        var hidden = Node("Secret", null);
+        Scenes.Node("DebugOnly", null, typeof(DisableOnGameplay));
+        Scenes.Node("PcOnly", null, typeof(DisableOnMobile));
+        Scenes.Node("Marker", null, typeof(Renderer), typeof(DisableRendererOnGameplay));
+        Scenes.Node("Sun", null, typeof(Light), typeof(DisableShadowsOnMobile));
+        var props = Scenes.Node("Props", null, typeof(DisableAllChilds));
+        Scenes.Node("Chair", Scenes.Node("Table", props.transform).transform);
+        var wreck = Scenes.Node("Wreck", null, typeof(Rigidbody), typeof(BoxCollider), typeof(DisableAllRigidbodiesInside));
+        Scenes.Node("Door", wreck.transform, typeof(Rigidbody), typeof(BoxCollider));
+        Scenes.Node("Leaves", Scenes.Node("Trees", null, typeof(Renderer), typeof(DisableCastShadowsForAllInside)).transform, typeof(Renderer));
+        var hidden = Scenes.Node("Secret", null);
         hidden.SetActive(false);
-        Node("Enabler", null).AddComponent<EnableOnGameplay>().toBeEnabledList.AddRange(new[] { hidden, null });
-        Node("Keeper", null, typeof(DontDestroyOnGameplay));
-        var lamps = Node("Lamps", null);
-        for (int i = 0; i < 40; i++) Node("Lamp", lamps.transform);
+        Scenes.Node("Enabler", null).AddComponent<EnableOnGameplay>().toBeEnabledList.AddRange(new[] { hidden, null });
+        Scenes.Node("Keeper", null, typeof(DontDestroyOnGameplay));
+        var lamps = Scenes.Node("Lamps", null);
+        for (int i = 0; i < 40; i++) Scenes.Node("Lamp", lamps.transform);
         lamps.AddComponent<ChildActivationRandomizer>().activationProbability = 50;
-        Node("Poster", null, typeof(Renderer)).AddComponent<TextureRandomizer>().textureList.AddRange(new[] { new Texture(), new Texture(), new Texture() });
-        Node("Walker", null, typeof(Animator), typeof(AnimationDesincronyzer));
-        Node("Distances", null, typeof(DistanceDependendentObjectsHandler));
-        At(Node("NearHouse", null, typeof(DistanceDependantObject)), 10, 0, 0);
-        At(Node("FarHouse", null, typeof(DistanceDependantObject)), 500, 0, 0);
-        var trigger = At(Node("Trigger", null, typeof(Renderer), typeof(BoxCollider)), 30, 0, 0).AddComponent<TriggerToEnableThings>();
+        Scenes.Node("Poster", null, typeof(Renderer)).AddComponent<TextureRandomizer>().textureList.AddRange(new[] { new Texture(), new Texture(), new Texture() });
+        Scenes.Node("Walker", null, typeof(Animator), typeof(AnimationDesincronyzer));
+        Scenes.Node("Distances", null, typeof(DistanceDependendentObjectsHandler));
+        At(Scenes.Node("NearHouse", null, typeof(DistanceDependantObject)), 10, 0, 0);
+        At(Scenes.Node("FarHouse", null, typeof(DistanceDependantObject)), 500, 0, 0);
+        var trigger = At(Scenes.Node("Trigger", null, typeof(Renderer), typeof(BoxCollider)), 30, 0, 0).AddComponent<TriggerToEnableThings>();
         trigger.GetComponent<BoxCollider>().size = 4 * Vector3.one;
-        At(Node("Ball", null, typeof(Rigidbody), typeof(SphereCollider)), 30, 0, 0);     // only the main actor opens it
-        trigger.transformToEnable = Node("Bridge", null).transform;
-        trigger.transformToDisable = Node("Wall", null).transform;
-        var mainScene = Host.Prefab(() => Node("MainScene", null, typeof(MainSceneSingletoner), typeof(DontDestroyOnGameplay)));
-        Node("MainSceneHandler", null).AddComponent<MainSceneHandler>().MainScene = mainScene;
-        Node("Effects", null, typeof(AudioSource), typeof(SpecialMusicAndEffectsHandler));
-        Node("EmptySound", Find("Effects").transform, typeof(AudioSource));
-        var door = At(Node("LevelDoor", null, typeof(Renderer), typeof(BoxCollider), typeof(SceneChanger)), 30, 0, 0).GetComponent<SceneChanger>();
+        At(Scenes.Node("Ball", null, typeof(Rigidbody), typeof(SphereCollider)), 30, 0, 0);     // only the main actor opens it
+        trigger.transformToEnable = Scenes.Node("Bridge", null).transform;
+        trigger.transformToDisable = Scenes.Node("Wall", null).transform;
+        var mainScene = Host.Prefab(() => Scenes.Node("MainScene", null, typeof(MainSceneSingletoner), typeof(DontDestroyOnGameplay)));
+        Scenes.Node("MainSceneHandler", null).AddComponent<MainSceneHandler>().MainScene = mainScene;
+        Scenes.Node("Effects", null, typeof(AudioSource), typeof(SpecialMusicAndEffectsHandler));
+        Scenes.Node("EmptySound", Find("Effects").transform, typeof(AudioSource));
+        var door = At(Scenes.Node("LevelDoor", null, typeof(Renderer), typeof(BoxCollider), typeof(SceneChanger)), 30, 0, 0).GetComponent<SceneChanger>();
         door.GetComponent<BoxCollider>().isTrigger = true;
         door.TransitionSound = AudioClip.Create("whoosh", 44100, 1, 44100, false);
         door.sceneName = "Other";
-        Node("Icon", door.transform, typeof(NormalMaterial));
-        Node("Terrain", null, typeof(Terrain), typeof(TerrainSetup));
+        Scenes.Node("Icon", door.transform, typeof(NormalMaterial));
+        Scenes.Node("Terrain", null, typeof(Terrain), typeof(TerrainSetup));
     }
 
     [Fact]
@@ -147,8 +139,8 @@ public class SceneHelperTests : GameTest
         Host.AddScene("Level", Level);
         Host.AddScene("Other", () =>
         {
-            Node("MainScene", null, typeof(MainSceneSingletoner));
-            Node("Effects", null, typeof(AudioSource), typeof(SpecialMusicAndEffectsHandler));
+            Scenes.Node("MainScene", null, typeof(MainSceneSingletoner));
+            Scenes.Node("Effects", null, typeof(AudioSource), typeof(SpecialMusicAndEffectsHandler));
         });
         Host.LoadScene(0);
         Host.Frames(2);
@@ -196,7 +188,7 @@ public class SceneHelperTests : GameTest
         Assert.Equal("MainScene(Clone)", Assert.Single(Host.Objects, g => g.GetComponent<MainSceneSingletoner>()).name);
         Assert.Single(Host.Objects, g => g.GetComponent<SpecialMusicAndEffectsHandler>());
         Assert.True(effects.isPlaying);
-        NoErrors();
+        Assert.Empty(Faults());
     }
 
     [Fact]
@@ -206,11 +198,11 @@ public class SceneHelperTests : GameTest
             typeof(EdgeDetection), typeof(VignetteAndChromaticAberration) };
         Action scene = () =>
         {
-            Node("Cursor", null, typeof(CursorHandler));
-            Node("Clock", null, typeof(RectTransform), typeof(Text), typeof(GuiSystemTime));
-            Node("Debug", null, typeof(DebugHandler)).GetComponent<DebugHandler>().showSpecialDebug = true;
-            Node("Starter", null, typeof(TimeStarter));
-            var cam = Node("Main Camera", null, typeof(Camera), typeof(BlurOptimized), typeof(CameraHandler), typeof(CameraFiltersHandler));
+            Scenes.Node("Cursor", null, typeof(CursorHandler));
+            Scenes.Node("Clock", null, typeof(RectTransform), typeof(Text), typeof(GuiSystemTime));
+            Scenes.Node("Debug", null, typeof(DebugHandler)).GetComponent<DebugHandler>().showSpecialDebug = true;
+            Scenes.Node("Starter", null, typeof(TimeStarter));
+            var cam = Scenes.Node("Main Camera", null, typeof(Camera), typeof(BlurOptimized), typeof(CameraHandler), typeof(CameraFiltersHandler));
             foreach (Type t in effects) cam.AddComponent(t);
         };
         Host.AddScene("A", scene);
@@ -240,7 +232,7 @@ public class SceneHelperTests : GameTest
         Host.Frames(1);
         Assert.Same(first, Assert.Single(Host.Objects.SelectMany(g => g.GetComponents<CursorHandler>())));
         Assert.False(Cursor.visible);
-        NoErrors();
+        Assert.Empty(Faults());
     }
 
     [Fact]
@@ -249,14 +241,14 @@ public class SceneHelperTests : GameTest
         Host.Build(() =>
         {
             Player();
-            var heli = Node("Helicopter", null, typeof(DrivableForcer));
+            var heli = Scenes.Node("Helicopter", null, typeof(DrivableForcer));
             heli.AddComponent<DrivableType>().controllableType = SystemEnums.cControllableType.airDrivable;
-            Node("ActorStrikerType", heli.transform);
-            Node("Terrain", null, typeof(Terrain), typeof(TerrainSetup));
+            Scenes.Node("ActorStrikerType", heli.transform);
+            Scenes.Node("Terrain", null, typeof(Terrain), typeof(TerrainSetup));
         });
         Host.Frames(2);
         Assert.Equal("Helicopter", TotalHandler.Singleton.MainActor.name);
         Assert.Equal((20f, 2000f), Detail());
-        NoErrors();
+        Assert.Empty(Faults());
     }
 }

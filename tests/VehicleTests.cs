@@ -13,7 +13,6 @@ public class VehicleTests : GameTest
     static GameObject Player { get { return HumanType.Singleton.gameObject; } }
     static ActorTypeExpanded MainActor { get { return TotalHandler.Singleton.MainActor; } }
     static int Shown { get { return VehicleHandler.Singleton.TotalEnabledCars; } }
-    static string[] Faults() { return Host.Log.Where(l => l.StartsWith("Exception:") || l.StartsWith("Error:")).ToArray(); }
 
     // The level, with what a test adds to its scene.
     static void Play(Action extra = null)
@@ -40,14 +39,6 @@ public class VehicleTests : GameTest
         Click("EnterOrExitVehicleButton");
     }
 
-    static GameObject Obj(string name, Transform parent, Vector3 at, params Type[] types)
-    {
-        var g = new GameObject(name, types);
-        if (parent) g.transform.SetParent(parent, false);
-        g.transform.localPosition = at;
-        return g;
-    }
-
     static GameObject Box(GameObject g, Vector3 size, bool trigger)
     {
         var box = g.AddComponent<BoxCollider>();
@@ -61,12 +52,12 @@ public class VehicleTests : GameTest
     // rider "Player"), the striker, the camera focus and a trigger that finds the player beside it.
     static T Ride<T>(Vector3 at, Type controller, SystemEnums.cControllableType kind) where T : DrivableType
     {
-        GameObject g = Box(Obj(typeof(T).Name, null, at, typeof(Rigidbody), controller), new Vector3(4, 3, 5), true);
-        Obj("Important", g.transform, Vector3.zero);
-        foreach (string body in new[] { "MainBody", "FakeBody" }) Box(Obj(body, g.transform, Vector3.zero), new Vector3(1, 1.5f, 2), false);
-        Obj("Player", g.transform, new Vector3(0, 1, 0));
-        Box(Obj("ActorStrikerType", g.transform, Vector3.zero, typeof(ActorStrikerType)), new Vector3(1.2f, 1.5f, 2.2f), true);
-        Obj("mainFocus", g.transform, new Vector3(0, 1.5f, 0));
+        GameObject g = Box(Scenes.Node(typeof(T).Name, null, at, typeof(Rigidbody), controller), new Vector3(4, 3, 5), true);
+        Scenes.Node("Important", g.transform, Vector3.zero);
+        foreach (string body in new[] { "MainBody", "FakeBody" }) Box(Scenes.Node(body, g.transform, Vector3.zero), new Vector3(1, 1.5f, 2), false);
+        Scenes.Node("Player", g.transform, new Vector3(0, 1, 0));
+        Box(Scenes.Node("ActorStrikerType", g.transform, Vector3.zero, typeof(ActorStrikerType)), new Vector3(1.2f, 1.5f, 2.2f), true);
+        Scenes.Node("mainFocus", g.transform, new Vector3(0, 1.5f, 0));
         T type = g.AddComponent<T>();
         type.controllableType = kind;
         return type;
@@ -79,7 +70,7 @@ public class VehicleTests : GameTest
     static Transform Waypoints(string name, Type[] types, params Vector3[] points)
     {
         Transform container = new GameObject(name).transform;
-        for (int i = 0; i < points.Length; i++) Obj("Waypoint_" + (i + 1), container, points[i], types);
+        for (int i = 0; i < points.Length; i++) Scenes.Node("Waypoint_" + (i + 1), container, points[i], types);
         return container;
     }
 
