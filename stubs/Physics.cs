@@ -18,7 +18,6 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public bool isKinematic;
-        public bool useGravity = true;
         public bool freezeRotation;
         public float mass = 1f;
         public float drag;

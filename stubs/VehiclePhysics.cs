@@ -132,7 +132,7 @@ public class BikeControl : MonoBehaviour
     }
 }
 
-// Flies level at its current height: no gravity while enabled, turns on the spot.
+// Flies level at its current height and turns on the spot.
 public class HelicopterController : MonoBehaviour
 {
     public float topSpeed = 40f;
@@ -141,26 +141,6 @@ public class HelicopterController : MonoBehaviour
     public float turnRate = 45f;
 
     private float speed;
-    private bool hadGravity;
-
-    void OnEnable()
-    {
-        Rigidbody rb = GetComponent<Rigidbody>();
-        if (rb != null)
-        {
-            hadGravity = rb.useGravity;
-            rb.useGravity = false;
-        }
-    }
-
-    void OnDisable()
-    {
-        Rigidbody rb = GetComponent<Rigidbody>();
-        if (rb != null)
-        {
-            rb.useGravity = hadGravity;
-        }
-    }
 
     void FixedUpdate()
     {
