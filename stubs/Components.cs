@@ -90,7 +90,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
         public bool playOnAwake = true;
         [NonSerialized] float start = -1f, end = -1f, oneShotEnd = -1f;

@@ -19,7 +19,6 @@ namespace UnityEngine
         public Vector3 angularVelocity;
         public bool isKinematic;
         public bool freezeRotation;
-        public float mass = 1f;
         public float drag;
         public RigidbodyConstraints constraints;
 
@@ -207,7 +206,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         public static Camera main
         {

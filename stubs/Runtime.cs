@@ -18,7 +18,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get { return FrameTime; } }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; internal set; }
         internal static void Reset() { scale = 1f; time = unscaledTime = timeSinceLevelLoad = fixedDue = 0f; frameCount = 0; }
@@ -42,7 +41,6 @@ namespace UnityEngine
         public Vector3 rotationRate { get; set; }
         public Vector3 rotationRateUnbiased { get; set; }
         public Vector3 userAcceleration { get; set; }
-        public Quaternion attitude { get; set; } = Quaternion.identity;
     }
 
     public static class Input
@@ -54,15 +52,12 @@ namespace UnityEngine
         public static Gyroscope gyro { get; internal set; } = new Gyroscope();
 
         public static bool GetKey(KeyCode k) { return keys.ContainsKey(k); }
-        public static bool GetKeyDown(KeyCode k) { return keys.TryGetValue(k, out int f) && f == Time.frameCount - 1; }
         public static bool GetMouseButton(int b) { return mouse.ContainsKey(b); }
-        public static bool GetMouseButtonDown(int b) { return mouse.TryGetValue(b, out int f) && f == Time.frameCount - 1; }
         public static float GetAxis(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
         public static int touchCount { get { return touchList.Length; } }
         public static Touch GetTouch(int i) { return touchList[i]; }
         public static Touch[] touches { get { return touchList.ToArray(); } }
-        public static Vector3 mousePosition { get; internal set; }
-        internal static void Reset() { keys.Clear(); mouse.Clear(); axes.Clear(); touchList = new Touch[0]; gyro = new Gyroscope(); mousePosition = Vector3.zero; }
+        internal static void Reset() { keys.Clear(); mouse.Clear(); axes.Clear(); touchList = new Touch[0]; gyro = new Gyroscope(); }
     }
 
     public static class Screen

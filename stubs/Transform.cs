@@ -49,7 +49,6 @@ namespace UnityEngine
             return new Vector3(Div(local.x, lscale.x), Div(local.y, lscale.y), Div(local.z, lscale.z));
         }
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void Rotate(Vector3 euler, Space space = Space.Self)
@@ -64,7 +63,6 @@ namespace UnityEngine
             if (space == Space.Self) lrot = lrot * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
-        public void Translate(Vector3 d, Space space = Space.Self) { position += space == Space.Self ? TransformDirection(d) : d; }
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
         public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
         public void LookAt(Vector3 target, Vector3 worldUp)
@@ -106,7 +104,6 @@ namespace UnityEngine
         public Transform GetChild(int index) { return children[index]; }
         public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
         public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
-        public bool IsChildOf(Transform p) { return this == p || (parentT != null && parentT.IsChildOf(p)); }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         internal IEnumerable<Transform> Subtree()
@@ -121,7 +118,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
 
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
         public void GetLocalCorners(Vector3[] corners)
@@ -131,11 +127,6 @@ namespace UnityEngine
             corners[1] = new Vector3(r.xMin, r.yMax, 0);
             corners[2] = new Vector3(r.xMax, r.yMax, 0);
             corners[3] = new Vector3(r.xMax, r.yMin, 0);
-        }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            GetLocalCorners(corners);
-            for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
         }
     }
 }
