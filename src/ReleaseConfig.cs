@@ -4,7 +4,7 @@ namespace MelsaVex.VRSystem
 {
     public class ReleaseConfig
     {
-        //e.g. company "Melsa Vex" and product "City: Drive!" give "com.melsavex.citydrive"
+        //e.g. company "Acme Games" and product "Road Trip!" give "com.acmegames.roadtrip"
         public static string GetFinalBundle()
         {
             return "com." + SystemFunctions.GetForBundleString(Application.companyName) + "." + SystemFunctions.GetForBundleString(Application.productName);
