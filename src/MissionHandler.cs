@@ -32,8 +32,7 @@ namespace MelsaVex.VRSystem
 		}
 
 		public void PlayGetMoneySoundSound() {
-			if (SoundHandler.Singleton)
-				SoundHandler.Singleton.NewMoneyIncrease ();
+			SoundHandler.Singleton.NewMoneyIncrease ();
 		}
 
 		public void Reset() {
