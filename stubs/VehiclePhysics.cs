@@ -111,14 +111,18 @@ public class VehicleDamage : MonoBehaviour
     }
 }
 
-public class BikeControl : MonoBehaviour
+// Bikes and helicopters: while enabled, each moves its vehicle from the inputs VehicleInputCatcher reads.
+public abstract class RiddenVehicle : MonoBehaviour
 {
-    public float topSpeed = 25f;
-    public float acceleration = 12f;
-    public float brakeDeceleration = 20f;
-    public float turnRate = 70f;
+    public float topSpeed;
+    public float acceleration;
+    public float brakeDeceleration;
+    public float turnRate;
 
     private float speed;
+
+    // A flying vehicle keeps its height and turns on the spot.
+    protected abstract bool Flies { get; }
 
     void FixedUpdate()
     {
@@ -128,29 +132,21 @@ public class BikeControl : MonoBehaviour
         speed = VehicleMotion.ForwardSpeed(transform, rb, speed);
         speed = VehicleMotion.NextSpeed(speed, VehicleMotion.AccelInput(), VehicleMotion.BrakeInput(), 0f,
             topSpeed, acceleration, brakeDeceleration, dt);
-        VehicleMotion.Move(transform, rb, speed, VehicleMotion.GroundYaw(steer, speed, turnRate), false, dt);
+        float yaw = Flies ? steer * turnRate : VehicleMotion.GroundYaw(steer, speed, turnRate);
+        VehicleMotion.Move(transform, rb, speed, yaw, Flies, dt);
     }
 }
 
-// Flies level at its current height and turns on the spot.
-public class HelicopterController : MonoBehaviour
+public class BikeControl : RiddenVehicle
 {
-    public float topSpeed = 40f;
-    public float acceleration = 8f;
-    public float brakeDeceleration = 10f;
-    public float turnRate = 45f;
+    public BikeControl() { topSpeed = 25f; acceleration = 12f; brakeDeceleration = 20f; turnRate = 70f; }
+    protected override bool Flies { get { return false; } }
+}
 
-    private float speed;
-
-    void FixedUpdate()
-    {
-        Rigidbody rb = GetComponent<Rigidbody>();
-        float dt = Time.fixedDeltaTime;
-        speed = VehicleMotion.ForwardSpeed(transform, rb, speed);
-        speed = VehicleMotion.NextSpeed(speed, VehicleMotion.AccelInput(), VehicleMotion.BrakeInput(), 0f,
-            topSpeed, acceleration, brakeDeceleration, dt);
-        VehicleMotion.Move(transform, rb, speed, VehicleMotion.SteerInput() * turnRate, true, dt);
-    }
+public class HelicopterController : RiddenVehicle
+{
+    public HelicopterController() { topSpeed = 40f; acceleration = 8f; brakeDeceleration = 10f; turnRate = 45f; }
+    protected override bool Flies { get { return true; } }
 }
 
 // Shared by the vehicles above.

@@ -53,6 +53,14 @@ public class MinimapTests : GameTest
         Assert.True(((Vector2)MapPos(marker.name) - expected).magnitude < 1e-3f, marker.name + " at " + MapPos(marker.name));
     }
 
+    static void RunForASecond()
+    {
+        CrossPlatformInputManager.SetAxis("Joystick_Vertical", 1f);
+        Host.Frames(50);
+        CrossPlatformInputManager.SetAxis("Joystick_Vertical", 0f);
+        Host.Frames(1);
+    }
+
     [Fact]
     public void MarkersFollowThePlayerWithinTheRadiusAndTheArrowTurnsWithTheHeading()
     {
@@ -79,10 +87,7 @@ public class MinimapTests : GameTest
 
         // Running north for a second: the mission comes nearer on the map.
         Transform player = HumanType.Singleton.transform;
-        CrossPlatformInputManager.SetAxis("Joystick_Vertical", 1f);
-        Host.Frames(50);
-        CrossPlatformInputManager.SetAxis("Joystick_Vertical", 0f);
-        Host.Frames(1);
+        RunForASecond();
         Assert.True(player.position.z > 5f);
         AssertOnMap(mission);
         AssertOnMap(policeman);
@@ -96,10 +101,7 @@ public class MinimapTests : GameTest
         Host.Frames(40);
         Assert.Equal(90f, player.eulerAngles.y, 0);
         Assert.Equal(360f - player.eulerAngles.y, Find("MapArrow").transform.eulerAngles.z, 2);
-        CrossPlatformInputManager.SetAxis("Joystick_Vertical", 1f);
-        Host.Frames(50);
-        CrossPlatformInputManager.SetAxis("Joystick_Vertical", 0f);
-        Host.Frames(1);
+        RunForASecond();
         Assert.True(player.position.x > 5f);
         AssertOnMap(mission);
         AssertOnMap(policeman);
