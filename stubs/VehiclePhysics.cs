@@ -35,9 +35,17 @@ public class VehicleParent : MonoBehaviour
         brakeInput = Mathf.Clamp01(f);
     }
 
+    // Switched off (parked), the vehicle is still held by its wheels: the e-brake slows it at once.
     public void SetEbrake(float f)
     {
         ebrakeInput = Mathf.Clamp01(f);
+        if (!enabled)
+        {
+            Rigidbody rb = GetComponent<Rigidbody>();
+            speed = VehicleMotion.NextSpeed(VehicleMotion.ForwardSpeed(transform, rb, speed), 0f, 0f, ebrakeInput,
+                topSpeed, acceleration, brakeDeceleration, Time.deltaTime);
+            VehicleMotion.Move(transform, rb, speed, 0f, false, Time.deltaTime);
+        }
     }
 
     public void SetSteer(float f)

@@ -189,8 +189,13 @@ public class VehicleTests : GameTest
         Assert.True(vehicle.velMag < 1f);
         Release("BrakeButton");
 
-        // Parked, it no longer answers the pedals.
+        // Left at speed, its handbrake brings it to rest; parked, it no longer answers the pedals.
+        Press("AccelerationButton");
+        Host.Frames(50);
+        Release("AccelerationButton");
         Click("EnterOrExitVehicleButton");
+        Host.Frames(50);
+        Assert.True(vehicle.velMag < 0.01f);
         Press("AccelerationButton");
         Vector3 parked = car.transform.position;
         Host.Frames(50);
@@ -305,7 +310,6 @@ public class VehicleTests : GameTest
             foreach (SphereCollider s in lane.GetComponentsInChildren<SphereCollider>()) { s.isTrigger = true; s.radius = 1.5f; }
             car = Level.Car(V(40, 0));
             car.AddComponent<TrafficCarType>();
-            car.GetComponent<Rigidbody>().drag = 5f;
         });
         // Parked near the player it waits; shown again after the player has been away, it drives.
         MovePlayer(V(0, -1000));
@@ -313,7 +317,8 @@ public class VehicleTests : GameTest
         Host.Frames(80);
         Assert.True(car.transform.position.x > 50f && car.transform.position.z > 35f);
 
-        MovePlayer(car.transform.position + 8f * car.transform.forward, 60);
+        // Touching the player, it stops steering and its handbrake brings it to rest.
+        MovePlayer(car.transform.position + 8f * car.transform.forward, 150);
         Vector3 stopped = car.transform.position;
         Host.Frames(20);
         Assert.True(Vector3.Distance(stopped, car.transform.position) < 0.2f);
