@@ -42,7 +42,7 @@ namespace Example
             Transform loader = UI("SystemLoader", null, typeof(Canvas), typeof(SystemLoader)).transform;
             foreach (string n in new[] { "TapToStartBackGround", "CompanyBackGround", "LoadingBackGround" })
                 UI(n, loader, typeof(Image), typeof(GuiImage));
-            UI("TapToStartText", loader, typeof(Text), typeof(GuiScore));
+            UI("TapToStartText", loader.Find("TapToStartBackGround"), typeof(Text), typeof(GuiScore));
             UI("VersionText", loader, typeof(Text), typeof(GuiScore));
         }
 

@@ -71,7 +71,9 @@ public class VRTests : GameTest
         Host.Frames(200);
         Assert.False(SystemDefines.WE_ARE_STARTING);
         Assert.True(SystemLoader.SCENE_LOADED);
+        // The countdown leaves the screen with its background.
         Assert.Equal(GeneralDefines.HIDDEN_POSITION, Find("TapToStartBackGround").transform.position);
+        Assert.Equal(GeneralDefines.HIDDEN_POSITION, Find("TapToStartText").transform.position);
 
         Click("BeginGameFromMenuButton");
         Host.Frames(110);
