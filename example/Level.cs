@@ -97,6 +97,7 @@ namespace Example
         //------------------------------------------------------------------------------------------
         // A human with what HumanType looks up: a Model with its Animator, spine and hands (the hands get
         // their strikers), the Weapons holder, the camera focus points, and its body, agent and voice.
+        // The Animator holds the rest pose, so the hands rest where a strike lands: killers strike from 1.5 away.
         static GameObject Human(string name, SystemEnums.cHumanType type)
         {
             GameObject g = Scenes.Node(name, null, typeof(Rigidbody), typeof(NavMeshAgent), typeof(ViewController));
@@ -105,8 +106,8 @@ namespace Example
             Transform model = Scenes.Node("Model", g.transform, typeof(Animator)).transform;
             Scenes.Node("f01", model, typeof(Renderer));
             Transform spine = Scenes.Node("mixamorig:Spine1", Scenes.Node("mixamorig:Hips", model, new Vector3(0, 1, 0)).transform, new Vector3(0, 0.3f, 0)).transform;
-            Scenes.Node("mixamorig:LeftHand", spine, new Vector3(-0.3f, 0.2f, 0.2f));
-            Scenes.Node("Weapons", Scenes.Node("mixamorig:RightHand", spine, new Vector3(0.3f, 0.2f, 0.2f)).transform);
+            Scenes.Node("mixamorig:LeftHand", spine, new Vector3(-0.3f, 0.2f, 1f));
+            Scenes.Node("Weapons", Scenes.Node("mixamorig:RightHand", spine, new Vector3(0.3f, 0.2f, 1f)).transform);
             Scenes.Node("mainFocus", g.transform, new Vector3(0, 1.5f, 0));
             Scenes.Node("mainFocusNormal", g.transform, new Vector3(0, 1.5f, 0));
             Scenes.Node("mainFocusShooting", g.transform, new Vector3(0.4f, 1.5f, 0));

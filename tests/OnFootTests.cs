@@ -33,13 +33,6 @@ public class OnFootTests : GameTest
 
     static void Point(Vector3 at, bool police = false) { Host.Build(() => { var g = new GameObject("Point", typeof(ActorTypeGeneratorPoint)); g.transform.position = at; g.GetComponent<ActorTypeGeneratorPoint>().policeman = police; }); }
 
-    // The level's rig holds its hands 0.2 ahead; a strike swing reaches farther: killers strike from 1.5 away.
-    static void Reach(params Component[] humans)
-    {
-        foreach (Transform hand in humans.SelectMany(h => h.GetComponentsInChildren<Transform>(true)).Where(t => t.name.EndsWith("Hand")))
-            hand.localPosition = new Vector3(hand.localPosition.x, hand.localPosition.y, 1f);
-    }
-
     static GameObject Zone(Vector3 at, float size)
     {
         var g = new GameObject("Zone", typeof(Renderer));
@@ -216,15 +209,13 @@ public class OnFootTests : GameTest
     {
         Load();
         Point(Ahead);
-        HumanType hero = Player(), zombie = null;
+        HumanType hero = Player(), killer = null;
         hero.actorStrikerDamage = 50;
-        Reach(hero, HumanPrefab);
         Host.Build(() =>
         {
-            zombie = UnityEngine.Object.Instantiate(HumanPrefab);
-            zombie.transform.position = Level.StartPosition + 4 * Vector3.back;
-            zombie.AI_BehaviourType = B.zombie;
-            zombie.actorStrikerDamage = 500;
+            killer = UnityEngine.Object.Instantiate(HumanPrefab);
+            killer.transform.position = Level.StartPosition + 4 * Vector3.back;
+            killer.actorStrikerDamage = 500;
         });
         Host.Frames(5);
         HumanType victim = Pool("Humans").Single();
@@ -236,7 +227,8 @@ public class OnFootTests : GameTest
         Assert.NotEmpty(Find("Blood").GetComponentsInChildren<SimulatedBlood>());
         Assert.Contains(Find("Money").GetComponentsInChildren<ItemGetter>(), m => m.transform.position == victim.transform.position + 2 * Vector3.up);
 
-        // The zombie walks up and strikes the player for a tenth of 500; the hit background flashes and fades.
+        // A killer comes up and strikes the player with the level's rig, for a tenth of 500; the hit background flashes and fades.
+        killer.SetKillerBehaviour();
         Until(() => hero.Health < 100, 300);
         Assert.Equal(50, hero.Health);
         Assert.True(On("HitReceiveBackGround"));
@@ -247,7 +239,7 @@ public class OnFootTests : GameTest
         Host.Frame();
         Assert.True(On("DeadBackGround"));
         Assert.Equal(GeneralDefines.HIDDEN_POSITION, Find("InputButtons").transform.localPosition);
-        Assert.Equal(B.peaceful, zombie.AI_BehaviourType);
+        Assert.Equal(B.peaceful, killer.AI_BehaviourType);
         Assert.InRange(Until(() => Find(Level.PlayerName) != hero.gameObject, 250), 195, 205);
         Assert.Empty(Faults());
     }
@@ -283,7 +275,6 @@ public class OnFootTests : GameTest
         ActorHandler.Singleton.PolicemanPrefabList.Add(ActorHandler.Singleton.PolicemanPrefabList[0]);
         Point(Ahead, true);
         Player().actorStrikerDamage = 50;
-        Reach(Player());
         Host.Frames(5);
         HumanType[] police = Pool("Policemen");
         AudioSource siren = Find("PoliceSiren").GetComponent<AudioSource>();
@@ -307,7 +298,6 @@ public class OnFootTests : GameTest
         for (int i = 0; i < 3; i++) actors.PolicemanPrefabList.Add(actors.PolicemanPrefabList[0]);
         for (int i = 0; i < 10; i++) Point(Ahead, i >= 6);
         HumanType hero = Player();
-        Reach(hero, HumanPrefab);
         Host.Frames(5);
         HumanType[] folk = Pool("Humans");
         Assert.Equal(6, folk.Count(h => h.gameObject.activeSelf));
