@@ -16,10 +16,11 @@ public class VRTests : GameTest
     static float Speed() { return Find(Level.CarName).GetComponent<VehicleParent>().velMag; }
     static bool OnMenu { get { return SystemDefines.WE_ARE_ON_VR_MENU; } }
 
-    // The level with VR on (and its menu if asked), one second in.
+    // The level with VR on, leaving a vehicle by looking up (and its menu if asked), one second in.
     static void Play(bool menu = false)
     {
         GeneralConfig.VR_ENABLED = true;
+        GeneralConfig.VR_LEAVE_DRIVABLE_LOOKING_UP = true;
         GeneralConfig.VR_MENU_ENABLED = menu;
         Host.AddScene("Level", Level.Build);
         Host.LoadScene(0);

@@ -203,6 +203,20 @@ public class VehicleTests : GameTest
         Assert.Empty(Faults());
     }
 
+    // Leaving a vehicle by looking up is for VR alone.
+    [Fact]
+    public void WithoutVRLookingUpInACarKeepsThePlayerInIt()
+    {
+        Play();
+        GameObject car = Find(Level.CarName);
+        Enter(car);
+        CrossPlatformInputManager.SetAxis("MovementTouchpad_Y", 0.5f);
+        Host.Frames(150);
+        Assert.True(MainActor.GetLookingUp());
+        Assert.Same(car.GetComponent<CarType>(), MainActor);
+        Assert.False(Player.activeSelf);
+    }
+
     [Fact]
     public void ACarStrikingAPersonAtSpeedKillsThemAndADeadPlayersCarBrakes()
     {
