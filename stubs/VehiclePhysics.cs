@@ -41,10 +41,7 @@ public class VehicleParent : MonoBehaviour
         ebrakeInput = Mathf.Clamp01(f);
         if (!enabled)
         {
-            Rigidbody rb = GetComponent<Rigidbody>();
-            speed = VehicleMotion.NextSpeed(VehicleMotion.ForwardSpeed(transform, rb, speed), 0f, 0f, ebrakeInput,
-                topSpeed, acceleration, brakeDeceleration, Time.deltaTime);
-            VehicleMotion.Move(transform, rb, speed, 0f, false, Time.deltaTime);
+            Step(0f, 0f, 0f, 1f, Time.deltaTime);
         }
     }
 
@@ -58,15 +55,19 @@ public class VehicleParent : MonoBehaviour
         boostInput = b;
     }
 
-    void FixedUpdate()
+    // One step of motion from the given pedals and steer, with the e-brake as set.
+    private void Step(float accel, float brake, float steer, float boost, float dt)
     {
         Rigidbody rb = GetComponent<Rigidbody>();
-        float dt = Time.fixedDeltaTime;
-        float boost = boostInput ? boostFactor : 1f;
         speed = VehicleMotion.ForwardSpeed(transform, rb, speed);
-        speed = VehicleMotion.NextSpeed(speed, accelInput, brakeInput, ebrakeInput,
+        speed = VehicleMotion.NextSpeed(speed, accel, brake, ebrakeInput,
             topSpeed * boost, acceleration * boost, brakeDeceleration, dt);
-        VehicleMotion.Move(transform, rb, speed, VehicleMotion.GroundYaw(steerInput, speed, turnRate), false, dt);
+        VehicleMotion.Move(transform, rb, speed, VehicleMotion.GroundYaw(steer, speed, turnRate), false, dt);
+    }
+
+    void FixedUpdate()
+    {
+        Step(accelInput, brakeInput, steerInput, boostInput ? boostFactor : 1f, Time.fixedDeltaTime);
 
         // The wheels' steer angle is the steer input, -1 (full left) to 1 (full right).
         foreach (Suspension suspension in GetComponentsInChildren<Suspension>())
