@@ -13,7 +13,7 @@ namespace Example
     {
         public static void Main()
         {
-            Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "vrsystem-example") + "/";
+            Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "vrsystem-example");
             System.IO.Directory.CreateDirectory(Application.persistentDataPath);
             Scenes.Register();
             Host.LoadScene(0);

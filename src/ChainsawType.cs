@@ -48,9 +48,9 @@ public class ChainsawType : ActorStrikerType
                 movementTransformShaker.Restart();
                 StrikerEnabled = false;
                 cameraFOVTarget = Mathf.Lerp(cameraFOVTarget, 45, 10 * Time.deltaTime);
+                GetComponent<AudioSource>().volume = Mathf.Lerp(GetComponent<AudioSource>().volume, 0, 10 * Time.deltaTime);
             }
             HumanType.Singleton.cameraFOV = Mathf.RoundToInt(cameraFOVTarget);
-            GetComponent<AudioSource>().volume = Mathf.Lerp(GetComponent<AudioSource>().volume, 0, 10 * Time.deltaTime);
         }
         // This runs even without a human, and the counter keeps falling below zero with no floor.
         SpecialBlood.emit = (emitSpecialBloodCounter > 0);

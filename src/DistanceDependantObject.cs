@@ -16,5 +16,9 @@ namespace MelsaVex.VRSystem {
 		void Awake () {
 			DistanceDependendentObjectsHandler.distanceDependendentObjectList.Add (this);
 		}
+
+		void OnDestroy () {
+			DistanceDependendentObjectsHandler.distanceDependendentObjectList.Remove (this);
+		}
 	}
 }

@@ -1,6 +1,6 @@
 /*
- * Spins this interface element about its z axis each frame, by 90 degrees times the fixed
- * timestep.
+ * Spins this interface element about its z axis, 90 degrees a second, also while time is
+ * stopped.
  */
 using UnityEngine;
 
@@ -16,6 +16,6 @@ public class GuiImageRotator : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		gameObject.GetComponent<RectTransform> ().transform.Rotate (new Vector3 (0.0f, 0.0f, 90.0f * Time.fixedDeltaTime));
+		gameObject.GetComponent<RectTransform> ().transform.Rotate (new Vector3 (0.0f, 0.0f, 90.0f * Time.unscaledDeltaTime));
 	}
 }

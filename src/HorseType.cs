@@ -17,7 +17,8 @@ namespace MelsaVex.VRSystem
 		
 		void Update () {
 			animationName = "Walk";
-			mainAnimator.CrossFade(animationName, 0.0f);
+			if (!mainAnimator.GetCurrentAnimatorStateInfo(0).IsName(animationName))
+				mainAnimator.CrossFade(animationName, transitionDuration);
 		}//Update
 	}
 }

@@ -124,7 +124,7 @@ namespace MelsaVex.VRSystem
 			textDescription += "Speed... " + (1 / actualWeapon.timeBetweenShoots) + "\n";
 			textDescription += "Damage... " + actualWeapon.projectileDamage + "\n";
 			textDescription += "Bullet ratio... " + actualWeapon.numberOfProjectilesPerShoot + "\n";
-			numberOfDescriptionCharsToShowInPause += Time.fixedDeltaTime * 40;
+			numberOfDescriptionCharsToShowInPause += Time.unscaledDeltaTime * 40;
 			if (numberOfDescriptionCharsToShowInPause >= textDescription.Length - 1) {
 				numberOfDescriptionCharsToShowInPause = textDescription.Length - 1;
 			}
@@ -145,7 +145,7 @@ namespace MelsaVex.VRSystem
 			} else {
 				SpecificStoreInformation.color = Color.red;
 			}
-			specificStoreInformationCounter -= Time.fixedDeltaTime;
+			specificStoreInformationCounter -= Time.unscaledDeltaTime;
 
 
 

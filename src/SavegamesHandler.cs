@@ -99,7 +99,7 @@ namespace MelsaVex.VRSystem
 			string path1 = Application.dataPath + "/SaveGames/Config/";
 			string path2 = path1 + configFileName;
 
-			path2 = Application.persistentDataPath + configFileName;
+			path2 = Application.persistentDataPath + "/" + configFileName;
 
 			CreateFileIfNotExists (path2);
 			return path2;
@@ -149,8 +149,7 @@ namespace MelsaVex.VRSystem
 			try
 			{
 				int tmp;
-				int.TryParse(reader.ReadLine(), out tmp);
-				return tmp;
+				return int.TryParse(reader.ReadLine(), out tmp) ? tmp : def;
 			}
 			catch (Exception)
 			{

@@ -75,21 +75,23 @@ namespace MelsaVex.VRSystem
 					}
 				}
 
-				if (!actualAudioSource.isPlaying) {
+				if (!actualAudioSource.isPlaying && soundList.Count > 0) {
 					int r = Random.Range (0, soundList.Count);
 					actualAudioSource.PlayOneShot (soundList[r]);
 				}
 			} else {
 				if (counterBetweenSlenderShowing <= 0) {
-					Vector3 pasoRandom = transform.position;
+					Vector3 pasoRandom = slenderPoints [0].position;
+					foreach (Transform point in slenderPoints) {
+						if (Vector3.Distance (TotalHandler.Singleton.MainActor.transform.position, point.position) < Vector3.Distance (TotalHandler.Singleton.MainActor.transform.position, pasoRandom))
+							pasoRandom = point.position;
+					}
 					NavMeshHit hit;
 
 					if (NavMesh.SamplePosition(pasoRandom, out hit, distanceToEnableSlender, -1)) {
 						slender.Restore (hit.position);
+						slender.gameObject.SetActive (true);
 					}
-					
-
-					slender.gameObject.SetActive (true);
 				}
 			}
 

@@ -85,6 +85,7 @@ namespace MelsaVex.VRSystem
 		
         public static void UpdateCurvedShader(Vector4 platformCurveAmount)
         {
+			curvedShaderMaterialList.RemoveAll(m => !m);
 			for(int i=0;i<curvedShaderMaterialList.Count;i++)
 			{
 	            curvedShaderMaterialList[i].SetVector("_QOffset", platformCurveAmount);

@@ -126,7 +126,7 @@ namespace MelsaVex.VRSystem
                     {
                         CompanyBackGround.transform.position = GeneralDefines.HIDDEN_POSITION;
 
-                        if (showRateUs)
+                        if (showOtherGamesWeHave)
                         {
                             UnityEngine.SceneManagement.SceneManager.LoadScene(2);
                             GoToState(SystemEnums.cLoadingState.showOtherGamesWeHave);

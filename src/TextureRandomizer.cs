@@ -12,7 +12,7 @@ namespace MelsaVex.VRSystem
 
 		void Awake()
 		{
-			if(GetComponent<Renderer>())
+			if(GetComponent<Renderer>() && textureList.Count > 0)
 			{
 				// The integer Range excludes its maximum, so three textures give index 0, 1 or 2.
 				int maxPossibleIndex = Random.Range(0, textureList.Count);

@@ -43,7 +43,7 @@ public class TrafficCarType : MonoBehaviour {
             Vector3 dir = (destination - transform.position).normalized;
 
             float origVelocity = rb.velocity.y;
-            Vector3 vel = 2000f * dir * Time.deltaTime;
+            Vector3 vel = 2000f * dir * Time.fixedDeltaTime;
             vel.y = origVelocity;
             rb.velocity = vel;
 

@@ -126,22 +126,22 @@ namespace MelsaVex.VRSystem
 
                         if (carType.LastFloorYPosition != 9999f) targetPosition.y = carType.LastFloorYPosition;
                         carType.RealPosition = targetPosition;
+
+                        Vector3 direction = new Vector3(carType.PreviousPosition.x, carType.RealPosition.y, carType.PreviousPosition.z) - carType.RealPosition;
+
+                        if (direction != Vector3.zero)
+                        {
+                            Vector3 backUpPosition = (carType.RealPosition - carType.PreviousPosition);
+                            backUpPosition.Normalize ();
+
+                            Quaternion target = Quaternion.LookRotation(backUpPosition);
+                            carType.transform.rotation = Quaternion.Slerp(carType.transform.rotation, target, Time.deltaTime * 20f);
+                        }
+
+                        carType.PreviousPosition = carType.transform.position;
+
+                        carType.transform.position = carType.RealPosition;
                     }
-
-                    Vector3 direction = new Vector3(carType.PreviousPosition.x, carType.RealPosition.y, carType.PreviousPosition.z) - carType.RealPosition;
-
-                    if (direction != Vector3.zero)
-                    {
-                        Vector3 backUpPosition = (carType.RealPosition - carType.PreviousPosition);
-                        backUpPosition.Normalize ();
-
-                        Quaternion target = Quaternion.LookRotation(backUpPosition);
-                        carType.transform.rotation = Quaternion.Slerp(carType.transform.rotation, target, Time.deltaTime * 20f);
-                    }
-
-                    carType.PreviousPosition = carType.transform.position;
-
-                    carType.transform.position = carType.RealPosition;
                 }
             }
 		}	

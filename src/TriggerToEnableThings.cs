@@ -17,7 +17,7 @@ namespace MelsaVex.VRSystem
             {
                 transformToEnable.gameObject.SetActive(false);
             }
-            else
+            else if (!transformToDisable)
             {
                 gameObject.SetActive(false);
             }

@@ -45,7 +45,7 @@ namespace MelsaVex.VRSystem {
 		// Update is called once per frame
 		void Update () {
 			if (pressing) {
-				pressingCounter += Time.fixedDeltaTime;
+				pressingCounter += Time.unscaledDeltaTime;
 			} else {
 				// Releasing resets the count, and so does re-enabling, so a press must be one
 				// unbroken hold.

@@ -46,8 +46,8 @@ namespace MelsaVex.VRSystem
 				bool pressed = true;
 				float left = buttonList[i].position.x - buttonList[i].rect.width;
 				float right = buttonList[i].position.x + buttonList[i].rect.width;
-				float top = buttonList[i].position.y + buttonList[i].rect.width;
-				float bottom = buttonList[i].position.y - buttonList[i].rect.width;
+				float top = buttonList[i].position.y + buttonList[i].rect.height;
+				float bottom = buttonList[i].position.y - buttonList[i].rect.height;
 
 				if (rt.position.x < left) pressed = false;
 				if (rt.position.x > right) pressed = false;

@@ -40,7 +40,8 @@ namespace MelsaVex.VRSystem
                         rotationX = TotalHandler.Singleton.MainActor.TargetRotation2D;
                         Quaternion xQuaternion = Quaternion.AngleAxis(rotationX, Vector3.up);
                         Quaternion yQuaternion = Quaternion.AngleAxis(rotationY, -Vector3.right);
-                        myTransform.rotation = Quaternion.Slerp(myTransform.rotation, xQuaternion * yQuaternion, MainDefines.MOUSE_LOOK_SMOOTH_SPEED * Time.smoothDeltaTime * 60 / Time.timeScale);
+                        if (Time.timeScale > 0)
+                            myTransform.rotation = Quaternion.Slerp(myTransform.rotation, xQuaternion * yQuaternion, MainDefines.MOUSE_LOOK_SMOOTH_SPEED * Time.smoothDeltaTime * 60 / Time.timeScale);
                     }
                     else
                     {

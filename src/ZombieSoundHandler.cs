@@ -22,7 +22,7 @@ namespace MelsaVex.VRSystem
             {
                 if (!mainSound.isPlaying)
                 {
-                    mainSound.Play((ulong)Random.Range(1, 4));
+                    mainSound.PlayDelayed(Random.Range(1, 4));
                 }
             }
         }

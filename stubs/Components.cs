@@ -100,10 +100,10 @@ namespace UnityEngine
             start = Time.unscaledTime;
             end = start + clip.length;
         }
-        public void Play(ulong delay)
+        public void PlayDelayed(float delay)
         {
             if (clip == null) return;
-            start = Time.unscaledTime + delay / 44100f;
+            start = Time.unscaledTime + delay;
             end = start + clip.length;
         }
         public void PlayOneShot(AudioClip c)
@@ -111,13 +111,13 @@ namespace UnityEngine
             if (c != null) oneShotEnd = Mathf.Max(oneShotEnd, Time.unscaledTime + c.length);
         }
         public void Stop() { start = end = oneShotEnd = -1f; }
-        public bool isPlaying
+        // As in Unity, a sound still waiting out its delay counts as playing; it is heard once the delay is over.
+        public bool isPlaying { get { return Sounding(-1f); } }
+        internal bool audible { get { return Sounding(start); } }
+        bool Sounding(float from)
         {
-            get
-            {
-                float now = Time.unscaledTime;
-                return isActiveAndEnabled && ((start >= 0 && now >= start && (loop || now < end)) || now < oneShotEnd);
-            }
+            float now = Time.unscaledTime;
+            return isActiveAndEnabled && ((start >= 0 && now >= from && (loop || now < end)) || now < oneShotEnd);
         }
 
         void OnEnable() { if (playOnAwake) Play(); }

@@ -16,6 +16,7 @@ namespace StandIn
         public static bool QuitRequested { get { return Application.quitRequested; } }
         public static IReadOnlyList<string> GuiLabels { get { return GUI.labels; } }
         public static IEnumerable<GameObject> Objects { get { return Engine.LiveObjects(); } }
+        public static bool Audible(AudioSource source) { return source.audible; }
 
         public static void Reset()
         {

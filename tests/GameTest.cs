@@ -29,7 +29,7 @@ public abstract class GameTest : IDisposable
         }
         Host.LogToConsole = false;
         Directory.CreateDirectory(saveDir);
-        Application.persistentDataPath = saveDir + "/";
+        Application.persistentDataPath = saveDir;
     }
 
     public void Dispose()

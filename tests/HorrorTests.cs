@@ -69,7 +69,7 @@ public class HorrorTests : GameTest
 
     static SlenderHandler Slenders(string name, bool prefab)
     {
-        GameObject g = Scenes.Node(name, null, new Vector3(10, 0, 17), typeof(SlenderHandler));
+        GameObject g = Scenes.Node(name, null, new Vector3(40, 0, 40), typeof(SlenderHandler));
         Sound(g, 0.5f);
         var handler = g.GetComponent<SlenderHandler>();
         if (prefab) handler.slenderPrefab = Host.Prefab(() => Person("Slender", Vector3.zero, cBehaviourType.peaceful));
@@ -90,13 +90,14 @@ public class HorrorTests : GameTest
     }
 
     [Fact]
-    public void SlenderShowsNearItsHandlerHuntsThePlayerAndHidesWhenLeftBehind()
+    public void SlenderShowsAtThePointNearestThePlayerHuntsThePlayerAndHidesWhenLeftBehind()
     {
         AudioSource voice = null;
         LoadLevel(() =>
         {
             voice = Slenders("SlenderHandler", true).GetComponent<AudioSource>();
-            for (int i = 1; i <= 2; i++) Scenes.Node("SlenderPoint_" + i, null, new Vector3(5 * i, 0, 30), typeof(Renderer));
+            Scenes.Node("SlenderPoint_1", null, new Vector3(30, 0, 30), typeof(Renderer));
+            Scenes.Node("SlenderPoint_2", null, new Vector3(10, 0, 17), typeof(Renderer));
         });
         Host.Frame();
         Assert.False(Find("SlenderPoint_1").GetComponent<Renderer>().enabled | Find("SlenderPoint_2").GetComponent<Renderer>().enabled);
@@ -117,9 +118,18 @@ public class HorrorTests : GameTest
         Host.Frames(30);
         Assert.False(voice.isPlaying);
 
-        // After a new wait within the time range it shows again beside the handler.
+        // After a new wait within the time range it shows again at the nearest point.
         Assert.InRange(WaitFor(() => slender.activeSelf, 100), 0.35f, 0.95f);
         Assert.Equal(new Vector3(10, 0, 17), slender.transform.position);
+        Assert.Empty(Faults());
+    }
+
+    [Fact]
+    public void SlenderStaysHiddenWhereNoGroundLiesNearItsPoint()
+    {
+        LoadLevel(() => { Slenders("SlenderHandler", true); Scenes.Node("SlenderPoint_1", null, new Vector3(10, 20, 17), typeof(Renderer)); });
+        Host.Frames(150);
+        Assert.False(Find("Slender").activeSelf);
         Assert.Empty(Faults());
     }
 
@@ -221,7 +231,7 @@ public class HorrorTests : GameTest
         Assert.InRange(zombie.Health, 70f, 80f);
         Assert.True(blood.emit);
         Assert.Equal(26f, camera.fieldOfView);
-        Assert.True(motor.volume > 0.4f);
+        Assert.True(motor.volume > 0.9f);
 
         // Let go: no more cuts, the saw rests, the blood runs on for a second and the view widens back.
         Release("ChainShawButton");
@@ -251,9 +261,10 @@ public class HorrorTests : GameTest
         });
         var zombie = Find("Zombie").GetComponent<HumanType>();
         AudioSource groan = zombie.GetComponent<AudioSource>();
-        int playing = 0;
-        for (int f = 0; f < 200; f++) { Host.Frame(); if (groan.isPlaying) playing++; }
-        Assert.InRange(playing, 170, 199);
+        // A 0.2 s groan, then a pause of one to three seconds.
+        int heard = 0;
+        for (int f = 0; f < 200; f++) { Host.Frame(); if (Host.Audible(groan)) heard++; }
+        Assert.InRange(heard, 9, 31);
 
         Hit(axe, zombie, 1f);
         Assert.False(zombie.Alive);
@@ -262,6 +273,7 @@ public class HorrorTests : GameTest
 
         Animator horse = Find("Horse").GetComponent<Animator>();
         Assert.True(horse.GetCurrentAnimatorStateInfo(0).IsName("Walk"));
+        Assert.True(horse.GetCurrentAnimatorStateInfo(0).normalizedTime > 1f);
         horse.Play("Idle");
         Host.Frame();
         Assert.True(horse.GetCurrentAnimatorStateInfo(0).IsName("Walk"));

@@ -18,7 +18,7 @@ public class OtherGamesTests : GameTest
         {
             Scenes.Boot();
             SystemLoader loader = Find("SystemLoader").GetComponent<SystemLoader>();
-            loader.showOtherGamesWeHave = loader.showRateUs = true;
+            loader.showOtherGamesWeHave = true;
         });
         Host.AddScene("MainMenu", Scenes.Menu);
         Host.AddScene("OtherGames", () => Scenes.UI("OtherGames", null, typeof(Canvas), typeof(OtherGamesWeHave), typeof(URLButton))
@@ -351,6 +351,6 @@ public class SavegameTests : GameTest
         ConfigurationType fresh = new SavegamesHandler().parameters;
         Assert.Equal((0, string.Empty), (fresh.playerMoney, fresh.lastLoadedScene));
         Assert.Equal(new[] { 1, 1, 1, 1, 0 }, fresh.listOfItemsToUnlock.Take(5));
-        Assert.True(System.IO.File.Exists(Application.persistentDataPath + "_SaveGames.dat"));
+        Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/_SaveGames.dat"));
     }
 }

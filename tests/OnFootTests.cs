@@ -113,6 +113,12 @@ public class OnFootTests : GameTest
         Release("Actor2DRightRunButton");
         Host.Frames(100);
         Assert.True(CameraHandler.Singleton.PositionOffsetExtraFor2D.magnitude < 0.2f * eased.magnitude);
+
+        // The weapon selector stops time; the player keeps facing his way.
+        Click("EnterWeaponSelector");
+        Host.Frames(2);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(90f, hero.transform.eulerAngles.y, 0);
         Assert.Empty(Faults());
     }
 
@@ -240,7 +246,7 @@ public class OnFootTests : GameTest
         Assert.True(On("DeadBackGround"));
         Assert.Equal(GeneralDefines.HIDDEN_POSITION, Find("InputButtons").transform.localPosition);
         Assert.Equal(B.peaceful, killer.AI_BehaviourType);
-        Assert.InRange(Until(() => Find(Level.PlayerName) != hero.gameObject, 250), 195, 205);
+        Assert.InRange(Until(() => !hero && Find(Level.PlayerName), 250), 195, 205);
         Assert.Empty(Faults());
     }
 

@@ -261,7 +261,7 @@ public class RunnerTests : GameTest
     [Fact]
     public void TheDistanceIsShownAndRaisesTheSavedRecordOncePassedAsTheWeaponSelectorShows()
     {
-        System.IO.File.WriteAllText(Application.persistentDataPath + "_SaveGames.dat", "0\n10\n");
+        System.IO.File.WriteAllText(Application.persistentDataPath + "/_SaveGames.dat", "0\n10\n");
         Build();
         Press("RunButton");
         Host.Frames(60);

@@ -121,6 +121,8 @@ public class SceneHelperTests : GameTest
         At(Scenes.Node("Ball", null, typeof(Rigidbody), typeof(SphereCollider)), 30, 0, 0);     // only the main actor opens it
         trigger.transformToEnable = Scenes.Node("Bridge", null).transform;
         trigger.transformToDisable = Scenes.Node("Wall", null).transform;
+        var gate = At(Scenes.Node("Gate", null, typeof(Renderer), typeof(BoxCollider)), 30, 0, 0).AddComponent<TriggerToEnableThings>();
+        gate.transformToDisable = Scenes.Node("Fence", null).transform;
         var mainScene = Host.Prefab(() => Scenes.Node("MainScene", null, typeof(MainSceneSingletoner), typeof(DontDestroyOnGameplay)));
         Scenes.Node("MainSceneHandler", null).AddComponent<MainSceneHandler>().MainScene = mainScene;
         Scenes.Node("Effects", null, typeof(AudioSource), typeof(SpecialMusicAndEffectsHandler));
@@ -167,14 +169,16 @@ public class SceneHelperTests : GameTest
         HumanType.Singleton.transform.position = new Vector3(30, 0, 0);
         Host.Frames(2);
         Assert.True(Find("Bridge").activeSelf);
-        Assert.False(Find("Wall").activeSelf);
+        Assert.False(Find("Wall").activeSelf || Find("Fence").activeSelf);
         HumanType.Singleton.transform.position = new Vector3(450, 0, 0);
         Host.Frames(1);
         Assert.False(Find("NearHouse").activeSelf);
         Assert.True(Find("FarHouse").activeSelf);
 
+        UnityEngine.Object.Destroy(Find("NearHouse"));
         HumanType.Singleton.transform.position = new Vector3(30, 0, 0);
         Host.Frames(2);
+        Assert.False(Find("FarHouse").activeSelf);
         Press("ActionButton");
         Host.Frames(1);
         var effects = SpecialMusicAndEffectsHandler.Singleton.transform.Find("EmptySound").GetComponent<AudioSource>();

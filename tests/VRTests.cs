@@ -184,6 +184,20 @@ public class VRTests : GameTest
         Assert.False(OnMenu);
     }
 
+    // A wide, low button is pressed only within its height.
+    [Fact]
+    public void AWideVRButtonIsPressedOnlyWithinItsHeight()
+    {
+        OpenMenu();
+        ((RectTransform)Find("ContinueButtonFromVR").transform).sizeDelta = new Vector2(300, 40);
+        Gyro.gravity = new Vector3(0, 0.8f, 0);     // the cursor 80 above the button's middle
+        Host.Frames(120);
+        Assert.True(OnMenu);
+        Aim(true);
+        Host.Frames(120);
+        Assert.False(OnMenu);
+    }
+
     // After the menu closes, the look (frozen while it was open) is still up: it reopens only after a new full wait.
     [Fact]
     public void TheMenuReopensOnlyAfterANewLookUp()

@@ -295,6 +295,20 @@ public class VehicleTests : GameTest
     }
 
     [Fact]
+    public void ThePlayerTakesATrafficCarAndDrivesIt()
+    {
+        GameObject car = Traffic("Road", V(30, 20), V(50, 20), V(50, 40), V(30, 40))[0];
+        Enter(car);
+        Host.Frames(1);
+        Assert.Same(car.GetComponent<CarType>(), MainActor);
+        Vector3 taken = car.transform.position;
+        Press("AccelerationButton");
+        Host.Frames(50);
+        Assert.True(Vector3.Distance(taken, car.transform.position) > 3f);
+        Assert.Empty(Faults());
+    }
+
+    [Fact]
     public void ATrafficCarKeepsItsSpeedWhereTheLoopStartsOver()
     {
         // Waypoint_5, Waypoint_1 and Waypoint_2 lie on one straight line.

@@ -53,7 +53,7 @@ public class WeaponTests : GameTest
 
     static GameObject[] Live<T>() where T : Component { return Host.Objects.Where(g => g.activeInHierarchy && g.GetComponent<T>()).ToArray(); }
     static int Money { get { return SavegamesHandler.Singleton.parameters.playerMoney; } }
-    static string Saved(int line = 0) { return File.ReadAllLines(Application.persistentDataPath + "_SaveGames.dat")[line]; }
+    static string Saved(int line = 0) { return File.ReadAllLines(Application.persistentDataPath + "/_SaveGames.dat")[line]; }
     static string Shown(string text = "SpecificStoreInformation") { return Find(text).GetComponent<Text>().text; }
 
     [Fact]
