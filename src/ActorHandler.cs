@@ -39,7 +39,7 @@ namespace MelsaVex.VRSystem
         void Start()
         {
             Singleton = this;
-            ActorTypeGeneratorPoint[] array = FindObjectsOfType<ActorTypeGeneratorPoint>() as ActorTypeGeneratorPoint[];
+            ActorTypeGeneratorPoint[] array = FindObjectsOfType<ActorTypeGeneratorPoint>();
             foreach (ActorTypeGeneratorPoint actorTypeGeneratorPoint in array)
             {
                 actorTypeGeneratorPoint.gameObject.SetActive(false);
@@ -59,7 +59,7 @@ namespace MelsaVex.VRSystem
             {
                 if (HumanTypePrefabList[i])
                 {
-                    GameObject newHuman = Instantiate(HumanTypePrefabList[i].gameObject) as GameObject;
+                    GameObject newHuman = Instantiate(HumanTypePrefabList[i].gameObject);
                     newHuman.transform.parent = humansAux.transform;
                     newHuman.name = "Human_" + (i + 1);
                     
@@ -81,7 +81,7 @@ namespace MelsaVex.VRSystem
             {
                 if (PolicemanPrefabList[i])
                 {
-                    GameObject newPoliceman = Instantiate(PolicemanPrefabList[i].gameObject) as GameObject;
+                    GameObject newPoliceman = Instantiate(PolicemanPrefabList[i].gameObject);
                     newPoliceman.transform.parent = policemenAux.transform;
                     newPoliceman.name = "Policeman_" + (i + 1);
                     
@@ -101,7 +101,7 @@ namespace MelsaVex.VRSystem
             GameObject moneyAux = SystemFunctions.GenerateNewRootGameObject("Money");
             for (int i = 0; i < 4; i++)
             {
-                GameObject newItemGetter = Instantiate(ItemGetterPrefab.gameObject) as GameObject;
+                GameObject newItemGetter = Instantiate(ItemGetterPrefab.gameObject);
                 newItemGetter.transform.parent = moneyAux.transform;
                 newItemGetter.gameObject.SetActive(false);
                 ItemGetterList.Add(newItemGetter.GetComponent<ItemGetter>());
@@ -112,7 +112,7 @@ namespace MelsaVex.VRSystem
                 GameObject bloodAux = SystemFunctions.GenerateNewRootGameObject("Blood");
                 for (int i = 0; i < 9; i++)
                 {
-                    GameObject newSimulatedBlood = Instantiate(simulatedBloodPrefab.gameObject) as GameObject;
+                    GameObject newSimulatedBlood = Instantiate(simulatedBloodPrefab.gameObject);
                     newSimulatedBlood.transform.parent = bloodAux.transform;
                     newSimulatedBlood.gameObject.SetActive(false);
                     simulatedBloodList.Add(newSimulatedBlood.GetComponent<SimulatedBlood>());
@@ -139,7 +139,7 @@ namespace MelsaVex.VRSystem
             {
                 if (newBloodPrefab)
                 {
-                    GameObject newBlood = Instantiate(newBloodPrefab) as GameObject;
+                    GameObject newBlood = Instantiate(newBloodPrefab);
                     newBlood.transform.localPosition = Vector3.zero;
                     newBlood.transform.position = position;
                 }

@@ -83,7 +83,7 @@ namespace MelsaVex.VRSystem
 					lookAtExtraOffset = -0.3f*Vector3.up;
 				}
 
-				GetComponent<Camera>().fieldOfView = (float)TotalHandler.Singleton.MainActor.cameraFOV;
+				GetComponent<Camera>().fieldOfView = TotalHandler.Singleton.MainActor.cameraFOV;
 
 				switch (TotalHandler.Singleton.MainActor.controllableType)
 				{

@@ -65,7 +65,7 @@ namespace MelsaVex.VRSystem
 			}
 			else
 			{ 
-				m_lastFramerate = (float)m_frameCounter/m_timeCounter; 
+				m_lastFramerate = m_frameCounter/m_timeCounter; 
 				m_frameCounter = 0; 
 				m_timeCounter = 0.0f; 
 			}

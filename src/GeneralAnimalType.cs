@@ -37,7 +37,7 @@ namespace MelsaVex.VRSystem
 	void Start () {
 
 		basePosition = this.transform.position;
-		this.transform.Rotate((float)UnityEngine.Random.Range(0,360)*Vector3.up);
+		this.transform.Rotate(UnityEngine.Random.Range(0,360)*Vector3.up);
 		lookRotation = this.transform.rotation;
 		mainAnimation = this.gameObject.GetComponent<Animation>();
 		mainAgent = this.gameObject.GetComponent<NavMeshAgent>();
@@ -96,7 +96,7 @@ namespace MelsaVex.VRSystem
 	}
 	//____________________
 	void GoToIdleState(){
-		counterBetweenPositionChange = (float)UnityEngine.Random.Range(9,18);
+		counterBetweenPositionChange = UnityEngine.Random.Range(9,18);
 		actualClip = idleClip;
 		mainAgent.speed = 0;
 		mainAgent.SetDestination(basePosition);
@@ -104,7 +104,7 @@ namespace MelsaVex.VRSystem
 	}
 	//____________________
 	void GoToWalkingState(){
-		targetPosition = this.transform.position + new Vector3((float)UnityEngine.Random.Range(-9,9), 0, (float)UnityEngine.Random.Range(-9,9));
+		targetPosition = this.transform.position + new Vector3(UnityEngine.Random.Range(-9,9), 0, UnityEngine.Random.Range(-9,9));
 		actualClip = walkClip;
 		mainAgent.speed = 1;
 		animalState = cAnimalState.walk;
@@ -135,8 +135,8 @@ namespace MelsaVex.VRSystem
 					GoToIdleState();
 				}
 				else if (!mainAgent.hasPath){
-					targetPosition = this.transform.position + new Vector3((float)UnityEngine.Random.Range(-40,40), 0f, (float)UnityEngine.Random.Range(-40,40));
-					counterBetweenPositionChange = (float)UnityEngine.Random.Range(9,13);
+					targetPosition = this.transform.position + new Vector3(UnityEngine.Random.Range(-40,40), 0f, UnityEngine.Random.Range(-40,40));
+					counterBetweenPositionChange = UnityEngine.Random.Range(9,13);
 				}
 				mainAgent.SetDestination(targetPosition);
 				mainAnimation.CrossFade(actualClip.name, 1f);
@@ -148,8 +148,8 @@ namespace MelsaVex.VRSystem
 				break;
 			case cAnimalState.run:
 				if (counterBetweenPositionChange <= 0f || !mainAgent.hasPath){
-					targetPosition = this.transform.position + new Vector3((float)UnityEngine.Random.Range(-40,40), 0f, (float)UnityEngine.Random.Range(-40,40));
-					counterBetweenPositionChange = (float)UnityEngine.Random.Range(9,13);
+					targetPosition = this.transform.position + new Vector3(UnityEngine.Random.Range(-40,40), 0f, UnityEngine.Random.Range(-40,40));
+					counterBetweenPositionChange = UnityEngine.Random.Range(9,13);
 				}
 				mainAgent.SetDestination(targetPosition);
 				mainAnimation.CrossFade(actualClip.name, 1f);

@@ -48,7 +48,7 @@ public class ItemGetter : MonoBehaviour {
 		case SystemEnums.cItemType.randomWeapon:
 
 			// creates the weapon container
-			weapons = Instantiate(WeaponHandler.Singleton.weaponContainerPrefab) as GameObject;
+			weapons = Instantiate(WeaponHandler.Singleton.weaponContainerPrefab);
 			weapons.gameObject.name = WeaponHandler.Singleton.weaponContainerPrefab.name;
 			weapons.transform.parent = this.transform;
 			weapons.transform.localPosition = Vector3.zero;

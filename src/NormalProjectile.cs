@@ -131,12 +131,12 @@ public class NormalProjectile : MonoBehaviour {
 
 				if (WeaponHandler.Singleton != null)
 				{
-					GameObject _dynamite = UnityEngine.Object.Instantiate(WeaponHandler.Singleton.ExplosionPrefab) as GameObject;
+					GameObject _dynamite = UnityEngine.Object.Instantiate(WeaponHandler.Singleton.ExplosionPrefab);
 					_dynamite.transform.position = transform.position;
 					Destroy(_dynamite, 2.0f);
 					
 					// creates expansive wave
-					GameObject _expansiveWave = UnityEngine.Object.Instantiate(WeaponHandler.Singleton.ExpansiveWavePrefab) as GameObject;
+					GameObject _expansiveWave = UnityEngine.Object.Instantiate(WeaponHandler.Singleton.ExpansiveWavePrefab);
 					_expansiveWave.transform.position = transform.position;
 
 					SoundHandler.Singleton.NewExplosion();

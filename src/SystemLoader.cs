@@ -48,7 +48,7 @@ namespace MelsaVex.VRSystem
                 //put defined resolution
                 int defWidth = 1024;
                 float defScreenAspect = 16.0f / 9.0f;
-                int defHeight = (int)(((float)defWidth) / defScreenAspect);
+                int defHeight = (int)(defWidth / defScreenAspect);
                 Screen.SetResolution(defWidth, defHeight,true);
             }
 

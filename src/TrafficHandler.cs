@@ -82,7 +82,7 @@ namespace MelsaVex.VRSystem
 				for (int i = 0; i < max; i++) 
 				{
 					int rand = Random.Range(0, prefabList.Count);
-					GameObject carObj = Object.Instantiate (prefabList[rand].gameObject) as GameObject;
+					GameObject carObj = Object.Instantiate (prefabList[rand].gameObject);
 					carObj.name = prefabList[rand].name;
 
                     DrivableType carType = carObj.GetComponent<DrivableType>();
@@ -96,7 +96,7 @@ namespace MelsaVex.VRSystem
                 }
 			}
 
-            float vehicleSplineSeparation = (float)mainSplineFunction.TotalLength / (float)carWaypointList.Count;
+            float vehicleSplineSeparation = mainSplineFunction.TotalLength / carWaypointList.Count;
 			for (int i = 0; i < trafficCarList.Count; i++) 
 			{
 				trafficCarList[i].SplineCounter = vehicleSplineSeparation * i;
@@ -120,9 +120,6 @@ namespace MelsaVex.VRSystem
                     if (carType && TotalHandler.Singleton.MainActor.gameObject != carType.gameObject)
                     {
                         Vector3 targetPosition = mainSplineFunction.GetPoint(carType.SplineCounter);
-
-                        Vector3 tp = targetPosition;
-                        tp.y = TotalHandler.Singleton.MainActor.transform.position.y;
 
                         if (carType.LastFloorYPosition != 9999f) targetPosition.y = carType.LastFloorYPosition;
                         carType.RealPosition = targetPosition;

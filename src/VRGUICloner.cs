@@ -21,7 +21,7 @@ namespace MelsaVex.VRSystem {
 		void Awake () {
 			if (GeneralConfig.VR_ENABLED && CREATE_CLONE) {
 				CREATE_CLONE = false;
-				clone = (GameObject)Instantiate (gameObject);
+				clone = Instantiate (gameObject);
 				clone.transform.parent = transform.parent;
 				clone.name = transform.name + "_VR_Rigth";
 			}

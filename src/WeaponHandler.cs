@@ -45,7 +45,7 @@ namespace MelsaVex.VRSystem
 			GameObject generalLightsParent = SystemFunctions.GenerateNewRootGameObject ("ShootLights");
 			for (int i = 0; i < 9; i++)
 			{
-				GameObject shootLightObj = Instantiate (weaponFlashPrefab) as GameObject;
+				GameObject shootLightObj = Instantiate (weaponFlashPrefab);
 				shootLightObj.transform.parent = generalLightsParent.transform;
 
 				shootLightObj.gameObject.SetActive (false);
@@ -60,7 +60,7 @@ namespace MelsaVex.VRSystem
 			GameObject bulletsParent = SystemFunctions.GenerateNewRootGameObject ("Bullets");
 			for (int i = 0; i < 40; i++)
 			{
-				GameObject bulletObj = Instantiate (bulletPrefab) as GameObject;
+				GameObject bulletObj = Instantiate (bulletPrefab);
 				bulletObj.transform.parent = bulletsParent.transform;
 
 				bulletObj.gameObject.SetActive (false);
@@ -74,7 +74,7 @@ namespace MelsaVex.VRSystem
 			GameObject rocketsParent = SystemFunctions.GenerateNewRootGameObject ("Rockets");
 			for (int i = 0; i < 9; i++)
 			{
-				GameObject rocketObj = Instantiate (rocketPrefab) as GameObject;
+				GameObject rocketObj = Instantiate (rocketPrefab);
 				rocketObj.transform.parent = rocketsParent.transform;
 				
 				rocketObj.gameObject.SetActive (false);
