@@ -68,9 +68,7 @@ namespace MelsaVex.VRSystem
 			{
 				if (AdversitingHandler.Singleton != null)
 				{
-					bool isLoaded = false;
-
-					isLoaded = ShowAppodealVideo (rewarded);
+					bool isLoaded = ShowAppodealVideo (rewarded);
 
 					if (isLoaded)
 					{
@@ -147,7 +145,7 @@ namespace MelsaVex.VRSystem
 
 					AppodealAds.Unity.Api.Appodeal.disableLocationPermissionCheck ();
 					AppodealAds.Unity.Api.Appodeal.initialize (AdvertisingConfig.APPODEAL_KEY, 
-					128); 
+					AppodealAds.Unity.Api.Appodeal.NON_SKIPPABLE_VIDEO); 
 
 					ADDS_ALREADY_STARTED = true;
 				}
@@ -160,13 +158,7 @@ namespace MelsaVex.VRSystem
 		
 		private bool ShowAppodealVideo (bool rewarded)
 		{
-			bool isLoaded = false;
-			
-			int AdTypeToSHow = 128;
-
-			isLoaded = AppodealAds.Unity.Api.Appodeal.show (AdTypeToSHow);
-			
-			return isLoaded;
+			return AppodealAds.Unity.Api.Appodeal.show (AppodealAds.Unity.Api.Appodeal.NON_SKIPPABLE_VIDEO);
 		}
 
 		public void onSkippableVideoLoaded() { Debug.Log("onVideoLoaded"); }

@@ -486,10 +486,10 @@ namespace MelsaVex.VRSystem
 		private void SetAnimationNameByLayer(int layer, string name)
 		{
 			switch (layer) {
-			case 0:
+			case GeneralDefines.DOWN_PART_LAYER:
 				downPartAnimationName = name;
 				break;
-			case 1:
+			case GeneralDefines.UP_PART_LAYER:
 				upPartAnimationName = name;
 				break;
 			}
@@ -519,40 +519,40 @@ namespace MelsaVex.VRSystem
 				}
 			}
 			if (receivingShoot) {
-				SetAnimationNameByLayer (1, GeneralDefines.ANIMATION_RECEIVING_HIT);
+				SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GeneralDefines.ANIMATION_RECEIVING_HIT);
 			}
 			if (doingAnAttack) {
 				switch (strikeAnimationIndex) {
 				case 0:
-					SetAnimationNameByLayer (1, GeneralDefines.ANIMATION_ATTACK_1);
+					SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GeneralDefines.ANIMATION_ATTACK_1);
 					break;
 				case 1:
-					SetAnimationNameByLayer (1, GeneralDefines.ANIMATION_ATTACK_2);
+					SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GeneralDefines.ANIMATION_ATTACK_2);
 					break;
 				case 2:
-					SetAnimationNameByLayer (1, GeneralDefines.ANIMATION_ATTACK_3);
+					SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GeneralDefines.ANIMATION_ATTACK_3);
 					break;
 				}
 			}
 			mainAnimator.speed = animationSpeed;
-			AnimatorStateInfo animationState = mainAnimator.GetCurrentAnimatorStateInfo (0);
-			if (!mainAnimator.IsInTransition (0)) {
+			AnimatorStateInfo animationState = mainAnimator.GetCurrentAnimatorStateInfo (GeneralDefines.DOWN_PART_LAYER);
+			if (!mainAnimator.IsInTransition (GeneralDefines.DOWN_PART_LAYER)) {
 				if (alwaysPlayAnimations) {
-					mainAnimator.Play (upPartAnimationName, 0);
+					mainAnimator.Play (upPartAnimationName, GeneralDefines.DOWN_PART_LAYER);
 				} else if (!animationState.IsName (downPartAnimationName)) {
-					mainAnimator.CrossFade (downPartAnimationName, transitionDuration, 0, normalizedTime);
+					mainAnimator.CrossFade (downPartAnimationName, transitionDuration, GeneralDefines.DOWN_PART_LAYER, normalizedTime);
 				}
 			}
-			AnimatorStateInfo animationStateForUpperPart = mainAnimator.GetCurrentAnimatorStateInfo (1);
+			AnimatorStateInfo animationStateForUpperPart = mainAnimator.GetCurrentAnimatorStateInfo (GeneralDefines.UP_PART_LAYER);
 			if (alwaysPlayAnimations || doingAnAttack || receivingShoot || actorUpPartState != SystemEnums.cActorUpPartState.notArmed) {
 				if (animationStateForUpperPart.normalizedTime > 0.99f) {
 					doingAnAttack = false;
 					receivingShoot = false;
 				}
-				mainAnimator.Play (upPartAnimationName, 1);
-			} else if (!mainAnimator.IsInTransition (1)) {
+				mainAnimator.Play (upPartAnimationName, GeneralDefines.UP_PART_LAYER);
+			} else if (!mainAnimator.IsInTransition (GeneralDefines.UP_PART_LAYER)) {
 				if (!animationStateForUpperPart.IsName (upPartAnimationName)) {
-					mainAnimator.CrossFade (upPartAnimationName, transitionDuration, 1, normalizedTime);
+					mainAnimator.CrossFade (upPartAnimationName, transitionDuration, GeneralDefines.UP_PART_LAYER, normalizedTime);
 				}
 			}
 		}
@@ -564,62 +564,62 @@ namespace MelsaVex.VRSystem
 				case SystemEnums.cActorDownPartState.idle:
 					CheckAIBehaviourTypeChange ();
 					if (actorUpPartState == SystemEnums.cActorUpPartState.armed) {
-						SetAnimationNameByLayer (1, GetActualArmedAnimationName ());
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GetActualArmedAnimationName ());
 					} else if (actorUpPartState == SystemEnums.cActorUpPartState.notArmed) {
-						SetAnimationNameByLayer (1, GeneralDefines.ANIMATION_IDLE_NORMAL);
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GeneralDefines.ANIMATION_IDLE_NORMAL);
 					}
-					SetAnimationNameByLayer (0, GeneralDefines.ANIMATION_IDLE_NORMAL);
+					SetAnimationNameByLayer (GeneralDefines.DOWN_PART_LAYER, GeneralDefines.ANIMATION_IDLE_NORMAL);
 					break;
 				case SystemEnums.cActorDownPartState.walkingForward:
 					CheckAIBehaviourTypeChange ();
 					if (actorUpPartState == SystemEnums.cActorUpPartState.armed) {
-						SetAnimationNameByLayer (1, GetActualArmedAnimationName ());
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GetActualArmedAnimationName ());
 					} else if (actorUpPartState == SystemEnums.cActorUpPartState.notArmed) {
-						SetAnimationNameByLayer (1, GeneralDefines.ANIMATION_WALKING_FORWARD_NORMAL);
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GeneralDefines.ANIMATION_WALKING_FORWARD_NORMAL);
 					}
-					SetAnimationNameByLayer (0, GeneralDefines.ANIMATION_WALKING_FORWARD_NORMAL);
+					SetAnimationNameByLayer (GeneralDefines.DOWN_PART_LAYER, GeneralDefines.ANIMATION_WALKING_FORWARD_NORMAL);
 					break;
 				case SystemEnums.cActorDownPartState.walkingBackward:
 					if (actorUpPartState == SystemEnums.cActorUpPartState.armed) {
-						SetAnimationNameByLayer (1, GetActualArmedAnimationName ());
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GetActualArmedAnimationName ());
 					} else if (actorUpPartState == SystemEnums.cActorUpPartState.notArmed) {
-						SetAnimationNameByLayer (1, GeneralDefines.ANIMATION_WALKING_BACKWARD_NORMAL);
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GeneralDefines.ANIMATION_WALKING_BACKWARD_NORMAL);
 					}
-					SetAnimationNameByLayer (0, GeneralDefines.ANIMATION_WALKING_BACKWARD_NORMAL);
+					SetAnimationNameByLayer (GeneralDefines.DOWN_PART_LAYER, GeneralDefines.ANIMATION_WALKING_BACKWARD_NORMAL);
 					break;
 				case SystemEnums.cActorDownPartState.runningForward:
 					CheckAIBehaviourTypeChange ();
 					if (actorUpPartState == SystemEnums.cActorUpPartState.armed) {
-						SetAnimationNameByLayer (1, GetActualArmedAnimationName ());
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GetActualArmedAnimationName ());
 					} else if (actorUpPartState == SystemEnums.cActorUpPartState.notArmed) {
-						SetAnimationNameByLayer (1, GeneralDefines.ANIMATION_RUNNING_FORWARD_NORMAL);
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GeneralDefines.ANIMATION_RUNNING_FORWARD_NORMAL);
 					}
-					SetAnimationNameByLayer (0, GeneralDefines.ANIMATION_RUNNING_FORWARD_NORMAL);
+					SetAnimationNameByLayer (GeneralDefines.DOWN_PART_LAYER, GeneralDefines.ANIMATION_RUNNING_FORWARD_NORMAL);
 					break;
 				case SystemEnums.cActorDownPartState.strafeLeft:
 					if (actorUpPartState == SystemEnums.cActorUpPartState.armed) {
-						SetAnimationNameByLayer (1, GetActualArmedAnimationName ());
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GetActualArmedAnimationName ());
 					} else if (actorUpPartState == SystemEnums.cActorUpPartState.notArmed) {
-						SetAnimationNameByLayer (1, GeneralDefines.ANIMATION_WALKING_LEFT_NORMAL);
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GeneralDefines.ANIMATION_WALKING_LEFT_NORMAL);
 					}
-					SetAnimationNameByLayer (0, GeneralDefines.ANIMATION_WALKING_LEFT_NORMAL);
+					SetAnimationNameByLayer (GeneralDefines.DOWN_PART_LAYER, GeneralDefines.ANIMATION_WALKING_LEFT_NORMAL);
 					break;
 				case SystemEnums.cActorDownPartState.strafeRight:
 					if (actorUpPartState == SystemEnums.cActorUpPartState.armed) {
-						SetAnimationNameByLayer (1, GetActualArmedAnimationName ());
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GetActualArmedAnimationName ());
 					} else if (actorUpPartState == SystemEnums.cActorUpPartState.notArmed) {
-						SetAnimationNameByLayer (1, GeneralDefines.ANIMATION_WALKING_RIGHT_NORMAL);
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GeneralDefines.ANIMATION_WALKING_RIGHT_NORMAL);
 					}
-					SetAnimationNameByLayer (0, GeneralDefines.ANIMATION_WALKING_RIGHT_NORMAL);
+					SetAnimationNameByLayer (GeneralDefines.DOWN_PART_LAYER, GeneralDefines.ANIMATION_WALKING_RIGHT_NORMAL);
 					break;
 				case SystemEnums.cActorDownPartState.runningForwardFromDanger:
 					CheckAIBehaviourTypeChange ();
 					if (actorUpPartState == SystemEnums.cActorUpPartState.armed) {
-						SetAnimationNameByLayer (1, GetActualArmedAnimationName ());
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GetActualArmedAnimationName ());
 					} else if (actorUpPartState == SystemEnums.cActorUpPartState.notArmed) {
-						SetAnimationNameByLayer (1, GeneralDefines.ANIMATION_RUNNING_FORWARD_NORMAL);
+						SetAnimationNameByLayer (GeneralDefines.UP_PART_LAYER, GeneralDefines.ANIMATION_RUNNING_FORWARD_NORMAL);
 					}
-					SetAnimationNameByLayer (0, GeneralDefines.ANIMATION_RUNNING_FORWARD_NORMAL);
+					SetAnimationNameByLayer (GeneralDefines.DOWN_PART_LAYER, GeneralDefines.ANIMATION_RUNNING_FORWARD_NORMAL);
 					break;
 				}
 			}

@@ -32,8 +32,7 @@ namespace MelsaVex.VRSystem {
 		}
 
 		public void Update() {
-			bool returnValue = weHaveToOpenTheUrl;
-			if (returnValue) {
+			if (weHaveToOpenTheUrl) {
 				weHaveToOpenTheUrl = false;
 				Application.OpenURL (finalurl);
 			}
