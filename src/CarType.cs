@@ -11,7 +11,7 @@ namespace MelsaVex.VRSystem
 		private VehicleParent vehicleParent;
 		VehicleAssist vehicleAssist;
 		VehicleInputCatcher vehicleInputCatcher;
-		FlipControl flipCOntrol;
+		FlipControl flipControl;
 		MobileInputGet movileInputGet;
 		Transform Important;
 		Transform MainBody;
@@ -25,7 +25,7 @@ namespace MelsaVex.VRSystem
 			vehicleParent = this.GetComponent<VehicleParent>();
 			vehicleAssist = this.GetComponent<VehicleAssist>();
 			vehicleInputCatcher = this.GetComponent<VehicleInputCatcher>();
-			flipCOntrol = this.GetComponent<FlipControl>();
+			flipControl = this.GetComponent<FlipControl>();
 			movileInputGet = this.GetComponent<MobileInputGet>();
 			Important = SystemFunctions.GetTransformInChildsByName(this.transform, "Important");
 			MainBody = SystemFunctions.GetTransformInChildsByName(this.transform, "MainBody");
@@ -39,7 +39,7 @@ namespace MelsaVex.VRSystem
 				vehicleParent.enabled = e;
 				vehicleAssist.enabled = e;
 				vehicleInputCatcher.enabled = e;
-				flipCOntrol.enabled = e;
+				flipControl.enabled = e;
 				movileInputGet.enabled = e;
 				Important.gameObject.SetActive(e);
 				FakeBody.gameObject.SetActive(!e);

@@ -21,12 +21,12 @@ public class DirectionalObject : MonoBehaviour
 
 	void LateUpdate()
 	{
-		Vector3 _actualPosition = (lastPosition - this.transform.position).normalized;
+		Vector3 _direction = (lastPosition - this.transform.position).normalized;
 		lastPosition = this.transform.position;
 		
-		if (_actualPosition != Vector3.zero)
+		if (_direction != Vector3.zero)
 		{
-			this.transform.forward = _actualPosition;
+			this.transform.forward = _direction;
 		}
 	}
 }

@@ -70,7 +70,7 @@ namespace MelsaVex.VRSystem
 				GoToHitState();
 			}
 			else{
-				GoToDeadtate();
+				GoToDeadState();
 			}
 		}
 	}
@@ -85,7 +85,7 @@ namespace MelsaVex.VRSystem
 		}
 	}
 	//___________________
-	void GoToDeadtate(){
+	void GoToDeadState(){
 		if (animalState != cAnimalState.dead){
 			actualClip = deadClip;
 			mainAgent.speed = 0;
@@ -161,9 +161,9 @@ namespace MelsaVex.VRSystem
 		Vector3 direction = this.directionFixer*(mainAgent.steeringTarget - transform.position);
 		direction.y = 0;
 		if (direction.magnitude > 0.1f && normal.magnitude > 0.1f){
-			Quaternion quatera = Quaternion.LookRotation(direction, Vector3.up );
+			Quaternion directionRotation = Quaternion.LookRotation(direction, Vector3.up );
 			Quaternion lookQuat = Quaternion.FromToRotation( Vector3.up, normal ); 
-			lookRotation = lookQuat * quatera;
+			lookRotation = lookQuat * directionRotation;
 		}
 		this.transform.rotation = Quaternion.Slerp(transform.rotation, lookRotation, Time.deltaTime / 0.2f); 
 		counterBetweenPositionChange -= Time.deltaTime;

@@ -59,12 +59,12 @@ namespace MelsaVex.VRSystem
         /// Seconds left until the next health strike; it starts at zero, so the first strike lands
         /// on the first frame with reduceHealthEveryTime set.
         /// </summary>
-        private float countertweenEveryHealthReduce = 0;
+        private float counterBetweenEveryHealthReduce = 0;
         public bool fixActorRotation = false;
         public Vector2 curveRangeX = new Vector2(-1, 1);
         public Vector2 curveRangeY = new Vector2(-4, 4);
         public int actualSceneType = 1;
-        private float updateSurvedShaderCounter = 0;
+        private float updateCurvedShaderCounter = 0;
 
         [Header("Link To Prefabs")]
         public InfiniteRandomizer mainTrackPrefab;
@@ -276,14 +276,14 @@ namespace MelsaVex.VRSystem
 
             // The bend values and the runner as pivot reach the Curved World controller only while
             // a main actor exists.
-            if (updateSurvedShaderCounter <= 0 && TotalHandler.Singleton && TotalHandler.Singleton.MainActor)
+            if (updateCurvedShaderCounter <= 0 && TotalHandler.Singleton && TotalHandler.Singleton.MainActor)
             {
                 // Get property by code
                 curvedController._V_CW_Bend_X = platformCurveAmount.x;
                 curvedController._V_CW_Bend_Y = platformCurveAmount.y;
                 curvedController.pivotPoint = TotalHandler.Singleton.MainActor.transform;
             }
-            updateSurvedShaderCounter -= Time.deltaTime;
+            updateCurvedShaderCounter -= Time.deltaTime;
         }
 
         /// <summary>
@@ -443,16 +443,16 @@ namespace MelsaVex.VRSystem
         {
             if (reduceHealthEveryTime)
             {
-                if (countertweenEveryHealthReduce <= 0)
+                if (counterBetweenEveryHealthReduce <= 0)
                 {
-                    countertweenEveryHealthReduce = timeBetweenEveryHealthReduce;
+                    counterBetweenEveryHealthReduce = timeBetweenEveryHealthReduce;
 
                     if (HumanType.Singleton)
                     {
                         HumanType.Singleton.Strike(HumanType.Singleton.transform.position, 25, healthToReduce, false, false, false, false, false, false, false, "UpdateHealthReduce");
                     }
                 }
-                countertweenEveryHealthReduce -= Time.deltaTime;
+                counterBetweenEveryHealthReduce -= Time.deltaTime;
             }
         }
 

@@ -81,14 +81,14 @@ namespace MelsaVex.VRSystem
 				}
 			} else {
 				if (counterBetweenSlenderShowing <= 0) {
-					Vector3 pasoRandom = slenderPoints [0].position;
+					Vector3 nearestPoint = slenderPoints [0].position;
 					foreach (Transform point in slenderPoints) {
-						if (Vector3.Distance (TotalHandler.Singleton.MainActor.transform.position, point.position) < Vector3.Distance (TotalHandler.Singleton.MainActor.transform.position, pasoRandom))
-							pasoRandom = point.position;
+						if (Vector3.Distance (TotalHandler.Singleton.MainActor.transform.position, point.position) < Vector3.Distance (TotalHandler.Singleton.MainActor.transform.position, nearestPoint))
+							nearestPoint = point.position;
 					}
 					NavMeshHit hit;
 
-					if (NavMesh.SamplePosition(pasoRandom, out hit, distanceToEnableSlender, -1)) {
+					if (NavMesh.SamplePosition(nearestPoint, out hit, distanceToEnableSlender, -1)) {
 						slender.Restore (hit.position);
 						slender.gameObject.SetActive (true);
 					}

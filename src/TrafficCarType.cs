@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace MelsaVex.VRSystem {
 public class TrafficCarType : MonoBehaviour {
-    private CarType carTYpe;
+    private CarType carType;
     private bool updateAllowed = true;
     private TrafficCarWaypoint actualWaypoint;
 
@@ -13,7 +13,7 @@ public class TrafficCarType : MonoBehaviour {
         }
     }
 
-    public CarType CarType { set { carTYpe = value; } }
+    public CarType CarType { set { carType = value; } }
 
     private void OnCollisionEnter (Collision col) {
         if (TotalHandler.Singleton && TotalHandler.Singleton.MainActor.gameObject == col.gameObject) {

@@ -21,7 +21,7 @@ namespace MelsaVex.VRSystem
 		List<NormalProjectile> rocketList = new List<NormalProjectile>();
 		int actualBulletIndex;
 		int actualRocketIndex;
-		int actualShootLighttIndex;
+		int actualShootLightIndex;
 		List<float> shootLightCounterList = new List<float>();
 		List<GameObject> shootLightList = new List<GameObject>();
 		
@@ -85,15 +85,15 @@ namespace MelsaVex.VRSystem
 		//--------------------
 		void ShowShootLight (WeaponType weapon)
 		{
-			shootLightCounterList [actualShootLighttIndex] = 0.1f;
-			shootLightList [actualShootLighttIndex].transform.position = weapon.GetShootOrigin ().transform.position;
-			shootLightList [actualShootLighttIndex].transform.rotation = weapon.GetShootOrigin ().transform.rotation;
-			shootLightList [actualShootLighttIndex].transform.parent = weapon.GetShootOrigin ().transform;
+			shootLightCounterList [actualShootLightIndex] = 0.1f;
+			shootLightList [actualShootLightIndex].transform.position = weapon.GetShootOrigin ().transform.position;
+			shootLightList [actualShootLightIndex].transform.rotation = weapon.GetShootOrigin ().transform.rotation;
+			shootLightList [actualShootLightIndex].transform.parent = weapon.GetShootOrigin ().transform;
 
-			shootLightList [actualShootLighttIndex].gameObject.SetActive (true);
+			shootLightList [actualShootLightIndex].gameObject.SetActive (true);
 			
-			actualShootLighttIndex ++;
-			if (actualShootLighttIndex >= shootLightList.Count) actualShootLighttIndex = 0;
+			actualShootLightIndex ++;
+			if (actualShootLightIndex >= shootLightList.Count) actualShootLightIndex = 0;
 		}
 		//--------------------
 		void ShotBullet (bool AIShoot, ActorTypeExpanded shooter, WeaponType weapon, string zone)
