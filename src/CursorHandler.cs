@@ -25,8 +25,6 @@ namespace MelsaVex.VRSystem
 
 		void HandleCursor()
 		{
-			bool weAreInsideShop = SystemDefines.WE_ARE_ON_SHOPPING || SystemDefines.WE_ARE_ON_SELECTING_WEAPON || UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainMenu";
-
 			Cursor.visible = false;
 		}
 

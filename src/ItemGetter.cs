@@ -53,15 +53,9 @@ public class ItemGetter : MonoBehaviour {
 			weapons.transform.parent = this.transform;
 			weapons.transform.localPosition = Vector3.zero;
 
-			List<WeaponType> _weaponList = new List<WeaponType>();
 			// The default GetComponentsInChildren skips inactive objects, so only weapons active
 			// in the prefab are listed.
 			foreach (var _weaponType in weapons.transform.GetComponentsInChildren<WeaponType>())
-			{
-				_weaponList.Add(_weaponType);
-			}
-			
-			foreach (var _weaponType in _weaponList.ToArray())
 			{
 				weaponList.Add(_weaponType);
 			}

@@ -120,8 +120,6 @@ namespace MelsaVex.VRSystem
                 // Obstacles more than 400 units from the runner are left where they are.
                 if (myDistanceFromPlayer < 400)
                 {
-                    Vector3 myPosition = this.transform.localPosition;
-
                     int forwardIndex = 1;
 
                     // With a speed of 6 and a frame of 1/60 second, the offset z falls by 0.1.

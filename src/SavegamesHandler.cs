@@ -96,13 +96,10 @@ namespace MelsaVex.VRSystem
 		}
 
 		string GetConfigFilePath() {
-			string path1 = Application.dataPath + "/SaveGames/Config/";
-			string path2 = path1 + configFileName;
+			string path = Application.persistentDataPath + "/" + configFileName;
 
-			path2 = Application.persistentDataPath + "/" + configFileName;
-
-			CreateFileIfNotExists (path2);
-			return path2;
+			CreateFileIfNotExists (path);
+			return path;
 		}
 
 		// Create an empty file if it can't be read

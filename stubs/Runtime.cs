@@ -74,7 +74,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static string dataPath { get; set; } = "Assets";
         public static string persistentDataPath { get; set; } = System.IO.Path.GetTempPath();
         public static string productName { get; set; } = "Game";
         public static string companyName { get; set; } = "Company";

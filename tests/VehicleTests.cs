@@ -88,7 +88,7 @@ public class VehicleTests : GameTest
     }
 
     //------------------------------------------------------------------------------------------
-    // Job 1: getting in and out.
+    // Getting in and out.
     [Fact]
     public void TheEnterButtonPutsThePlayerInTheCarAndTheSameButtonLeavesItParked()
     {
@@ -158,7 +158,7 @@ public class VehicleTests : GameTest
     }
 
     //------------------------------------------------------------------------------------------
-    // Job 2: driving.
+    // Driving.
     [Fact]
     public void PedalsAndSteeringDriveTheCarAndTheWheelTurnsWithTheSteer()
     {
@@ -235,7 +235,7 @@ public class VehicleTests : GameTest
     }
 
     //------------------------------------------------------------------------------------------
-    // Job 3: keeping vehicles near.
+    // Keeping vehicles near.
     [Fact]
     public void ACarFarFromTheMainActorIsHiddenAndComesBackWhenItIsNear()
     {
@@ -273,7 +273,7 @@ public class VehicleTests : GameTest
     }
 
     //------------------------------------------------------------------------------------------
-    // Job 4: traffic.
+    // Traffic.
     [Fact]
     public void TrafficCarsStartOnTheWaypointsAndGoRoundTheLoopAtTrafficSpeedFacingTheirWay()
     {
